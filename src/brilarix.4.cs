@@ -1,0 +1,592 @@
+using System;
+using System.IO;
+using System.Resources;
+using System.Data;
+using Oracle.ManagedDataAccess.Client;
+using BLL;
+
+namespace brilarix
+{
+    public class brilarix : BllDisposable
+    {
+        public DataTable Productenabled(string tcFilepath, Ldcommon.ldclasslibrary loLdcommon, int tnEntireclient, string tcClientlike, int tnOnlyactiveclient, string tcFirmfilter, out string tcProductfile,
+                                         string tcVersionnumber, int tnTimeselection, DateTime tdStartdate, DateTime tdEnddate, int tnIgnoreprovider, int tnUserdefined, int tnOnlymodified, int tnProductwisefile, int tnIgnoresuffix)
+        {
+            if (loLdcommon.gcConn.State != ConnectionState.Open)
+            {
+                loLdcommon.gcErrormessage = "Oracle server is down.";
+                tcProductfile = null;
+                return null;
+            }
+
+            if (Environment.Is64BitOperatingSystem && !Environment.Is64BitProcess)
+            {
+                loLdcommon.gcErrormessage = "Install the 64 bit RENRALIA and run. ";
+                if (loLdcommon.gcConn.State == ConnectionState.Open)
+                {
+                    loLdcommon.gcConn.Close();
+                }
+                tcProductfile = null;
+                return null;
+            }
+
+            StreamWriter loStreamwriter = null;
+            string strStrsql = String.Empty;
+
+            try
+            {
+                string lcFilepath;
+                if (tcFilepath.Trim() == "")
+                {
+                    lcFilepath = Path.GetTempPath();
+                }
+                else
+                {
+                    lcFilepath = tcFilepath.Trim();
+                }
+                if (!Directory.Exists(lcFilepath))
+                {
+                    try
+                    {
+                        DirectoryInfo di = Directory.CreateDirectory(lcFilepath);
+                    }
+                    catch (Exception loEx)
+                    {
+                        string linenumber = string.Empty;
+                        if (System.Text.RegularExpressions.Regex.IsMatch(loEx.StackTrace.ToString(), @":line (\d+)$"))
+                        {
+                            if (System.Text.RegularExpressions.Regex.Match(loEx.StackTrace.ToString(), @":line (\d+)$").Index > 0)
+                            {
+                                linenumber = Convert.ToString(loEx.StackTrace.Substring(loEx.StackTrace.IndexOf("line", 0) + 6));
+                            }
+                        }
+
+                        loLdcommon.gcErrormessage = "Export path " + lcFilepath + " does not exist and could not be created.";
+                        loLdcommon.WriteToErrorLog("", loEx.StackTrace, loLdcommon.gcErrormessage, "", "", strStrsql);
+
+                        if (loLdcommon.gcConn.State == ConnectionState.Open)
+                        {
+                            loLdcommon.gcConn.Close();
+                        }
+
+                        tcProductfile = null;
+                        return null;
+                    }
+                }
+
+                string lcDatestring = String.Empty;
+                if (tnTimeselection == 1)
+                {
+                    lcDatestring = " and trunc(a.lmodified) >= to_date('" + tdStartdate.ToString("dd-MM-yyyy") + "','dd-MM-yyyy')";
+                    lcDatestring = lcDatestring + " and trunc(a.lmodified) <= to_date('" + tdEnddate.ToString("dd-MM-yyyy") + "','dd-MM-yyyy')";
+                }
+
+                string lcLogStr = string.Empty;
+                lcLogStr = lcFilepath + "Product_userimportfile_" + loLdcommon.gcUserid.Trim() + "_" + DateTime.Now.ToString("dd-MM-yyyy hh-mm-ss tt") + ".txt";
+
+                DataTable loData = new DataTable();
+
+                strStrsql = strStrsql + "select ";  
+                strStrsql = strStrsql + " patindex('%[^ 0]%',trim(a.product))," ;
+
+                if (tnUserdefined == 0)
+                {
+                    strStrsql = strStrsql + " lpad(a.product,13,0) as product," ;
+                    strStrsql = strStrsql + " case when b.master is null" ;
+                    if (string.IsNullOrEmpty(tcFirmfilter))
+                    {
+                        strStrsql = strStrsql + " then  lpad(" + loLdcommon.gcFirmnumber + ",9,0) ";
+                    }
+                    else
+                    {
+                        strStrsql = strStrsql + " then  lpad(:firmfilter,9,0)";
+                    }
+                    strStrsql = strStrsql + " to_date('" + tdStartdate.ToString("dd-MM-yyyy") + "','DD-MM-YYYY') as startdate,";
+                    strStrsql = strStrsql + " to_date('" + tdEnddate.ToString("dd-MM-yyyy") + "','DD-MM-YYYY') as enddate,";
+                    strStrsql = strStrsql + " Coalesce('" + tnOnlymodified.ToString() + "','') as onlymodified,";
+
+                    strStrsql = strStrsql + " union all";
+                    strStrsql = strStrsql + " select lpad(a.product||trim(b.form),13,0) as product,";
+                    strStrsql = strStrsql + " case when b.master is null";
+                    if (string.IsNullOrEmpty(tcFirmfilter))
+                    {
+                        strStrsql = strStrsql + " then  lpad(" + loLdcommon.gcFirmnumber + ",9,0) ";
+                    }
+                    else
+                    {
+                        strStrsql = strStrsql + " then  lpad(:firmfilter,9,0)";
+                    }
+                    strStrsql = strStrsql + " to_date('" + tdStartdate.ToString("dd-MM-yyyy") + "','DD-MM-YYYY') as startdate,";
+                    strStrsql = strStrsql + " to_date('" + tdEnddate.ToString("dd-MM-yyyy") + "','DD-MM-YYYY') as enddate,";
+                    strStrsql = strStrsql + " Coalesce('" + tnOnlymodified.ToString() + "','') as onlymodified,";
+
+                    strStrsql = strStrsql + " union all";
+                    strStrsql = strStrsql + " select lpad(a.product||trim(b.innerpack),13,0) as product,";
+                    strStrsql = strStrsql + " case when b.master is null";
+                    if (string.IsNullOrEmpty(tcFirmfilter))
+                    {
+                        strStrsql = strStrsql + " then  lpad(" + loLdcommon.gcFirmnumber + ",9,0) ";
+                    }
+                    else
+                    {
+                        strStrsql = strStrsql + " then  lpad(:firmfilter,9,0)";
+                    }
+                    strStrsql = strStrsql + " to_date('" + tdStartdate.ToString("dd-MM-yyyy") + "','DD-MM-YYYY') as startdate,";
+                    strStrsql = strStrsql + " to_date('" + tdEnddate.ToString("dd-MM-yyyy") + "','DD-MM-YYYY') as enddate,";
+                    strStrsql = strStrsql + " Coalesce('" + tnOnlymodified.ToString() + "','') as onlymodified,";
+
+                    strStrsql = strStrsql + " union all";
+                    strStrsql = strStrsql + " select lpad(a.product||trim(b.unitpack),13,0) as product,";
+                    strStrsql = strStrsql + " case when b.master is null";
+                    if (string.IsNullOrEmpty(tcFirmfilter))
+                    {
+                        strStrsql = strStrsql + " then  lpad(" + loLdcommon.gcFirmnumber + ",9,0) ";
+                    }
+                    else
+                    {
+                        strStrsql = strStrsql + " then  lpad(:firmfilter,9,0)";
+                    }
+                    strStrsql = strStrsql + " to_date('" + tdStartdate.ToString("dd-MM-yyyy") + "','DD-MM-YYYY') as startdate,";
+                    strStrsql = strStrsql + " to_date('" + tdEnddate.ToString("dd-MM-yyyy") + "','DD-MM-YYYY') as enddate,";
+                    strStrsql = strStrsql + " Coalesce('" + tnOnlymodified.ToString() + "','') as onlymodified,";
+
+                    strStrsql = strStrsql + "";
+                    strStrsql = strStrsql + "";
+                    strStrsql = strStrsql + "";
+                    if (string.IsNullOrEmpty(tcFirmfilter))
+                    {
+                        strStrsql = strStrsql + "" + loLdcommon.gcFirmnumber + ",9,0) ";
+                    }
+                    else
+                    {
+                        strStrsql = strStrsql + ":firmfilter,9,0)";
+                    }
+                    strStrsql = strStrsql + "" + tdStartdate.ToString("dd-MM-yyyy") + "','dd-MM-yyyy')";
+                    strStrsql = strStrsql + "" + tdEnddate.ToString("dd-MM-yyyy") + "','dd-MM-yyyy')";
+                    strStrsql = strStrsql + " Coalesce('" + tnOnlymodified.ToString() + "','') as onlymodified,";
+
+                    strStrsql = strStrsql + "";
+                    strStrsql = strStrsql + "";
+                    strStrsql = strStrsql + "";
+                    if (string.IsNullOrEmpty(tcFirmfilter))
+                    {
+                        strStrsql = strStrsql + "" + loLdcommon.gcFirmnumber + ",9,0) ";
+                    }
+                    else
+                    {
+                        strStrsql = strStrsql + ":firmfilter,9,0)";
+                    }
+                    strStrsql = strStrsql + "" + tdStartdate.ToString("dd-MM-yyyy") + "','dd-MM-yyyy')";
+                    strStrsql = strStrsql + "" + tdEnddate.ToString("dd-MM-yyyy") + "','dd-MM-yyyy')";
+                    strStrsql = strStrsql + " Coalesce('" + tnOnlymodified.ToString() + "','') as onlymodified,";
+
+                    strStrsql = strStrsql + "";
+                    strStrsql = strStrsql + "";
+                    strStrsql = strStrsql + "";
+                    if (string.IsNullOrEmpty(tcFirmfilter))
+                    {
+                        strStrsql = strStrsql + "" + loLdcommon.gcFirmnumber + ",9,0) ";
+                    }
+                    else
+                    {
+                        strStrsql = strStrsql + ":firmfilter,9,0)";
+                    }
+                    strStrsql = strStrsql + "" + tdStartdate.ToString("dd-MM-yyyy") + "','dd-MM-yyyy')";
+                    strStrsql = strStrsql + "" + tdEnddate.ToString("dd-MM-yyyy") + "','dd-MM-yyyy')";
+                    strStrsql = strStrsql + " Coalesce('" + tnOnlymodified.ToString() + "','') as onlymodified,";
+
+                    strStrsql = strStrsql + "";
+                    strStrsql = strStrsql + "";
+                    strStrsql = strStrsql + "";
+                    if (string.IsNullOrEmpty(tcFirmfilter))
+                    {
+                        strStrsql = strStrsql + "" + loLdcommon.gcFirmnumber + ",9,0) ";
+                    }
+                    else
+                    {
+                        strStrsql = strStrsql + ":firmfilter,9,0)";
+                    }
+                    strStrsql = strStrsql + "" + tdStartdate.ToString("dd-MM-yyyy") + "','dd-MM-yyyy')";
+                    strStrsql = strStrsql + "" + tdEnddate.ToString("dd-MM-yyyy") + "','dd-MM-yyyy')";
+                    strStrsql = strStrsql + " Coalesce('" + tnOnlymodified.ToString() + "','') as onlymodified,";
+
+                    strStrsql = strStrsql + "";
+                    strStrsql = strStrsql + "";
+                    strStrsql = strStrsql + "";
+                    if (string.IsNullOrEmpty(tcFirmfilter))
+                    {
+                        strStrsql = strStrsql + "" + loLdcommon.gcFirmnumber + ",9,0) ";
+                    }
+                    else
+                    {
+                        strStrsql = strStrsql + "" + tcFirmfilter.Replace("@NM.", "") + ",9,0)";
+                    }
+                    strStrsql = strStrsql + "" + tdStartdate.ToString("dd-MM-yyyy") + "','dd-MM-yyyy')";
+                    strStrsql = strStrsql + "" + tdEnddate.ToString("dd-MM-yyyy") + "','dd-MM-yyyy')";
+                    strStrsql = strStrsql + " Coalesce('" + tnOnlymodified.ToString() + "','') as onlymodified,";
+                }
+                else
+                {
+                    strStrsql = strStrsql + " (select distinct lpad(a.product,13,0) as product,";
+                    strStrsql = strStrsql + " case when nvl(b.master,'') ='' then nvl(b.firm,'') else b.master end as firm,";
+                    if (string.IsNullOrEmpty(tcFirmfilter))
+                    {
+                        strStrsql = strStrsql + "" + loLdcommon.gcFirmnumber + ",9,0) ";
+                    }
+                    else
+                    {
+                        strStrsql = strStrsql + ":firmfilter,9,0)";
+                    }
+                    strStrsql = strStrsql + " to_date('" + tdStartdate.ToString("dd-MM-yyyy") + "','DD-MM-YYYY') as startdate,";
+                    strStrsql = strStrsql + " to_date('" + tdEnddate.ToString("dd-MM-yyyy") + "','DD-MM-YYYY') as enddate,";
+                    strStrsql = strStrsql + " Coalesce('" + tnOnlymodified.ToString() + "','') as onlymodified,";
+                    strStrsql = strStrsql + "select case when nvl(defstr,'')!='' then udfhmi_vc1(1," + tnUserdefined.ToString() + ")  || patindex('%[^ 0]%',trim(product))||trim(product) else udfhmi_vc1(1," + tnUserdefined.ToString();
+                }
+
+                strStrsql = strStrsql + "";
+                strStrsql = strStrsql + "";
+                strStrsql = strStrsql + "";
+                strStrsql = strStrsql + "";
+                strStrsql = strStrsql + "";
+                strStrsql = strStrsql + "";
+                strStrsql = strStrsql + "";
+                strStrsql = strStrsql + "";
+                strStrsql = strStrsql + "";
+                strStrsql = strStrsql + "";
+                strStrsql = strStrsql + "";
+                strStrsql = strStrsql + "";
+                strStrsql = strStrsql + "";
+                strStrsql = strStrsql + "";
+                strStrsql = strStrsql + "";
+                strStrsql = strStrsql + "";
+                strStrsql = strStrsql + "";
+                strStrsql = strStrsql + "";
+                strStrsql = strStrsql + "";
+                strStrsql = strStrsql + "";
+                strStrsql = strStrsql + "" + loLdcommon.gcFirmnumber + ",9,0) ";
+                strStrsql = strStrsql + "" + tnIgnoresuffix.ToString() + ",";
+                strStrsql = strStrsql + "";
+                strStrsql = strStrsql + "";
+                strStrsql = strStrsql + "";
+                strStrsql = strStrsql + "";
+                strStrsql = strStrsql + "";
+                strStrsql = strStrsql + "";
+                strStrsql = strStrsql + "";
+                strStrsql = strStrsql + "";
+                strStrsql = strStrsql + "";
+                strStrsql = strStrsql + "";
+                strStrsql = strStrsql + "";
+                strStrsql = strStrsql + "";
+                strStrsql = strStrsql + "";
+                strStrsql = strStrsql + "";
+                strStrsql = strStrsql + "";
+                strStrsql = strStrsql + "";
+                strStrsql = strStrsql + "";
+                if (tnUserdefined == 0)
+                {
+                    strStrsql = strStrsql + "";
+                    strStrsql = strStrsql + "";
+                    strStrsql = strStrsql + "";
+                    strStrsql = strStrsql + "";
+                    strStrsql = strStrsql + "";
+                    strStrsql = strStrsql + "";
+                    strStrsql = strStrsql + "";
+                    strStrsql = strStrsql + "";
+                    strStrsql = strStrsql + "";
+                    strStrsql = strStrsql + "";
+                    strStrsql = strStrsql + "";
+                    strStrsql = strStrsql + "";
+                    strStrsql = strStrsql + "";
+                    strStrsql = strStrsql + "";
+                    strStrsql = strStrsql + "";
+                    strStrsql = strStrsql + "";
+                }
+                else
+                {
+                    strStrsql = strStrsql + "" + tnUserdefined.ToString() + "";
+                }
+                strStrsql = strStrsql + "";
+                strStrsql = strStrsql + "";
+                strStrsql = strStrsql + "";
+                strStrsql = strStrsql + "";
+                strStrsql = strStrsql + "";
+                strStrsql = strStrsql + "";
+                strStrsql = strStrsql + "";
+                strStrsql = strStrsql + "";
+                strStrsql = strStrsql + "";
+                strStrsql = strStrsql + "";
+                strStrsql = strStrsql + "";
+                strStrsql = strStrsql + "";
+                strStrsql = strStrsql + "";
+                strStrsql = strStrsql + "";
+                strStrsql = strStrsql + "";
+                strStrsql = strStrsql + "";
+                strStrsql = strStrsql + "";
+                strStrsql = strStrsql + "";
+                strStrsql = strStrsql + "";
+                if (tnOnlymodified == 1)
+                {
+                    strStrsql = strStrsql + "";
+                    strStrsql = strStrsql + "";
+                }
+                if (string.IsNullOrEmpty(tcFirmfilter))
+                {
+                    strStrsql = strStrsql + "" + loLdcommon.gcFirmnumber + ",9,0) ";
+                }
+                else
+                {
+                    strStrsql = strStrsql + ":firmfilter,9,0)";
+                }
+                strStrsql = strStrsql + "";
+                if (tnProductwisefile == 1)
+                {
+                    strStrsql = strStrsql + "";
+                }
+                if (tnOnlyactiveclient == 1)
+                {
+                    strStrsql = strStrsql + "";
+                }
+                strStrsql = strStrsql + lcDatestring;
+                if (tnEntireclient == 0)
+                {
+                    strStrsql = strStrsql + ":clientlike,9,0) ";
+                }
+                if (tnIgnoreprovider == 0)
+                {
+                    strStrsql = strStrsql + "";
+                }
+                if (tnOnlymodified == 1)
+                {
+                    strStrsql = strStrsql + "" + tdStartdate.ToString("dd-MM-yyyy") + "','dd-MM-yyyy')";
+                }
+                strStrsql = strStrsql + "";
+                strStrsql = strStrsql + "";
+                if (tnProductwisefile == 1)
+                {
+                    strStrsql = strStrsql + "";
+                    if (tnIgnoresuffix == 0)
+                    {
+                        strStrsql = strStrsql + "";
+                    }
+                    else
+                    {
+                        strStrsql = strStrsql + "";
+                    }
+                    if (tnIgnoresuffix == 0)
+                    {
+                        strStrsql = strStrsql + "";
+                    }
+                    else
+                    {
+                        strStrsql = strStrsql + "";
+                    }
+                    strStrsql = strStrsql + "";
+                    strStrsql = strStrsql + "";
+                    strStrsql = strStrsql + "";
+                    strStrsql = strStrsql + "";
+                    strStrsql = strStrsql + "";
+                    strStrsql = strStrsql + "";
+                    strStrsql = strStrsql + "";
+                    strStrsql = strStrsql + "";
+                    strStrsql = strStrsql + "";
+                    if (tnUserdefined == 0)
+                    {
+                        strStrsql = strStrsql + "";
+                        strStrsql = strStrsql + "";
+                        strStrsql = strStrsql + "";
+                        strStrsql = strStrsql + "";
+                        strStrsql = strStrsql + "";
+                        strStrsql = strStrsql + "";
+                        strStrsql = strStrsql + "";
+                        strStrsql = strStrsql + "";
+                        strStrsql = strStrsql + "";
+                        strStrsql = strStrsql + "";
+                        strStrsql = strStrsql + "";
+                        strStrsql = strStrsql + "";
+                        strStrsql = strStrsql + "";
+                        strStrsql = strStrsql + "";
+                        strStrsql = strStrsql + "";
+                        strStrsql = strStrsql + "";
+                    }
+                    else
+                    {
+                        strStrsql = strStrsql + "" + tnUserdefined.ToString() + "";
+                    }
+                    strStrsql = strStrsql + "";
+                    strStrsql = strStrsql + "";
+                    strStrsql = strStrsql + "";
+                    strStrsql = strStrsql + "";
+                    strStrsql = strStrsql + "";
+                    strStrsql = strStrsql + "";
+                    strStrsql = strStrsql + "";
+                    strStrsql = strStrsql + "";
+                    strStrsql = strStrsql + "";
+                    strStrsql = strStrsql + "";
+                    strStrsql = strStrsql + "";
+                    strStrsql = strStrsql + "";
+                    strStrsql = strStrsql + "";
+                    strStrsql = strStrsql + "";
+                    strStrsql = strStrsql + "";
+                    strStrsql = strStrsql + "";
+                    strStrsql = strStrsql + "";
+                    strStrsql = strStrsql + "";
+                    strStrsql = strStrsql + "";
+                    strStrsql = strStrsql + "";
+                    if (tnIgnoresuffix == 1)
+                    {
+                        strStrsql = strStrsql + "";
+                        strStrsql = strStrsql + "";
+                        strStrsql = strStrsql + "";
+                        strStrsql = strStrsql + "";
+                        strStrsql = strStrsql + "";
+                        strStrsql = strStrsql + "";
+                    }
+                    if (tnOnlymodified == 1)
+                    {
+                        strStrsql = strStrsql + "";
+                        strStrsql = strStrsql + "";
+                    }
+                    if (string.IsNullOrEmpty(tcFirmfilter))
+                    {
+                        strStrsql = strStrsql + "" + loLdcommon.gcFirmnumber + ",9,0) ";
+                    }
+                    else
+                    {
+                        strStrsql = strStrsql + ":firmfilter,9,0)";
+                    }
+                    strStrsql = strStrsql + "";
+                    if (tnOnlyactiveclient == 1)
+                    {
+                        strStrsql = strStrsql + "";
+                    }
+                    strStrsql = strStrsql + "";
+                    strStrsql = strStrsql + lcDatestring;
+                    if (tnEntireclient == 0)
+                    {
+                        strStrsql = strStrsql + ":clientlike,9,0) ";
+                    }
+                    if (tnIgnoreprovider == 0)
+                    {
+                        strStrsql = strStrsql + "";
+                    }
+                    if (tnOnlymodified == 1)
+                    {
+                        strStrsql = strStrsql + "" + tdStartdate.ToString("dd-MM-yyyy") + "','dd-MM-yyyy')";
+                    }
+                    strStrsql = strStrsql + "";
+                    strStrsql = strStrsql + "";
+                    strStrsql = strStrsql + "";
+                }
+
+                strStrsql = strStrsql + " )";
+                strStrsql = strStrsql + "order by firm,product";
+
+                OracleCommand loCommand = new OracleCommand(strStrsql, loLdcommon.gcConn);
+                loCommand.BindByName = true;
+                if (!string.IsNullOrEmpty(tcFirmfilter))
+                {
+                    loCommand.Parameters.Add("firmfilter", OracleDbType.Varchar2).Value = tcFirmfilter.Replace("@NM.", "");
+                }
+                if (tnEntireclient == 0)
+                {
+                    loCommand.Parameters.Add("clientlike", OracleDbType.Varchar2).Value = tcClientlike;
+                }
+
+                loLdcommon.moDataadapter = new OracleDataAdapter(loCommand);
+
+                int RecordCount = loLdcommon.moDataadapter.Fill(loData); 
+
+                loStreamwriter = new StreamWriter(lcLogStr);
+                loStreamwriter.WriteLine("userimport_" + DateTime.Now.ToString("dd-MM-yyyy HH-mm-ss"));
+
+                // Retrieve the number of records being written to file and its size for logging
+                long lnRecords = loData.Rows.Count;
+                long llFileSize1 = 0;
+
+                for (int loRow = 0; loRow <= (loData.Rows.Count - 1); loRow++)
+                {
+                    loStreamwriter.WriteLine(Convert.ToString(loData.Rows[loRow]["product"]).Trim() + "," + Convert.ToString(loData.Rows[loRow]["producttype"]).Trim() + "," + Convert.ToString(loData.Rows[loRow]["firm"]));
+                    llFileSize1 += 1;
+
+                }   
+                if (loStreamwriter != null)
+                {
+                    loStreamwriter.Close();
+                }
+
+                // Log records
+                string lcImportFilesID = loLdcommon.setUserImportFilesstat(DateTime.Now,
+                                                                           "Productenabled",
+                                                                           lcLogStr.Trim() + "," + tcVersionnumber.Trim(),
+                                                                           "", "", 0,
+                                                                           lnRecords,
+                                                                           llFileSize1,
+                                                                           new FileInfo(lcLogStr).Length,
+                                                                           File.GetLastWriteTime(lcLogStr),
+                                                                           0, 0d);
+
+                tcProductfile = lcLogStr;
+
+                loLdcommon.gcErrormessage = "Countries- " + loData.Rows.Count.ToString();
+
+                if (loLdcommon.gcConn.State == ConnectionState.Open)
+                {
+                    loLdcommon.gcConn.Close();
+                }
+
+                if (loStreamwriter != null)
+                {
+                    loStreamwriter.Dispose();
+                }
+                loStreamwriter = null;
+                strStrsql = null;
+
+                return loData;
+
+            }
+            catch (Exception loEx)
+            {
+                int linenumber = 0;
+                if (System.Text.RegularExpressions.Regex.IsMatch(loEx.StackTrace.ToString(), @":line (\d+)$"))
+                {
+                    if (System.Text.RegularExpressions.Regex.Match(loEx.StackTrace.ToString(), @":line (\d+)$").Index > 0)
+                    {
+                        linenumber = Convert.ToInt32(loEx.StackTrace.Substring(loEx.StackTrace.IndexOf("line", 0) + 6));
+                    }
+                }
+
+                loLdcommon.gcErrormessage = "Error: " + loEx.Message + Environment.NewLine + "Method: " + System.Reflection.MethodBase.GetCurrentMethod().Name + " Line Number: " + linenumber.ToString();
+                loLdcommon.WriteToErrorLog("", loEx.StackTrace, loLdcommon.gcErrormessage, loLdcommon.gcFirmnumber, loLdcommon.gcUserid, strStrsql);
+
+                if (loLdcommon.gcConn.State == ConnectionState.Open)
+                {
+                    loLdcommon.gcConn.Close();
+                }
+
+                if (loStreamwriter != null)
+                {
+                    loStreamwriter.Close();
+                }
+                if (loStreamwriter != null)
+                {
+                    loStreamwriter.Dispose();
+                }
+                loStreamwriter = null;
+                tcProductfile = null;
+
+                return null;
+            }
+            finally
+            {
+                if (loLdcommon.moDataadapter != null)
+                {
+                    loLdcommon.moDataadapter.Dispose();
+                }
+                loLdcommon.moDataadapter = null;
+                loLdcommon.gcConn.Dispose();
+                loLdcommon.gcConn = null;
+
+            }
+        }
+    }
+}
