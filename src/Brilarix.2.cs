@@ -10,7 +10,7 @@ using System.Reflection;
 
 namespace brilarix
 {
-    public class brilarix : BllDisposable
+    public partial class brilarix : BllDisposable
     {
         #region Methods
 
@@ -325,7 +325,7 @@ namespace brilarix
                 {
                     if (Regex.Match(loEx.StackTrace, @":line [0-9]").Index > 0)
                     {
-                        lnResult = Convert.ToInt32(loEx.StackTrace.Substring(loEx.StackTrace.IndexOf(":line ", 0) + 6));
+                        lnResult = Convert.ToInt32(Regex.Match(loEx.StackTrace, @":line ([0-9]+)").Groups[1].Value);
                     }
                 }
 

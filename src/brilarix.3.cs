@@ -7,7 +7,7 @@ using System.IO;
 
 namespace brilarix
 {
-    public class brilarix : BLL.BllDisposable
+    public partial class brilarix : BLL.BllDisposable
     {
         public DataTable Clientexportenabled(string tcFilepath, Ldcommon.ldclasslibrary loLdcommon, int tnEntireclient, string tcClientlike, int tnOnlyactiveclient, string tcFirmfilter,
                                                                                                         out string tcProductfile, string tcVersionnumber,
@@ -244,7 +244,7 @@ namespace brilarix
             catch (Exception ex)
             {
                 Int32 lnLinenumber = 0;
-                if (Regex.IsMatch(ex.StackTrace, "(?<=line)(.|\n|\r)+")) { if (Regex.Match(ex.StackTrace, "(?<=line)(.|\n|\r)+").Index > 0) { lnLinenumber = Convert.ToInt32(ex.StackTrace.Substring(ex.StackTrace.IndexOf("line", 0) + 6)); } }
+                if (Regex.IsMatch(ex.StackTrace, "(?<=line)(.|\n|\r)+")) { if (Regex.Match(ex.StackTrace, "(?<=line)(.|\n|\r)+").Index > 0) { lnLinenumber = Convert.ToInt32(Regex.Match(ex.StackTrace, @":line ([0-9]+)").Groups[1].Value); } }
                 loLdcommon.gcErrormessage = "Error: " + ex.Message + System.Environment.NewLine + "Method Name: " + MethodBase.GetCurrentMethod().Name + "Line Number: " + lnLinenumber;
                 loLdcommon.WriteToErrorLog("GSSDI50", ex.StackTrace, loLdcommon.gcErrormessage, loLdcommon.gcFirmnumber, loLdcommon.gcUserid, lcSQLCommand);
                 if (loLdcommon.gcConn.State == ConnectionState.Open)

@@ -7,7 +7,7 @@ using BLL;
 
 namespace brilarix
 {
-    public class brilarix : BllDisposable
+    public partial class brilarix : BllDisposable
     {
         public DataTable Productenabled(string tcFilepath, Ldcommon.ldclasslibrary loLdcommon, int tnEntireclient, string tcClientlike, int tnOnlyactiveclient, string tcFirmfilter, out string tcProductfile,
                                          string tcVersionnumber, int tnTimeselection, DateTime tdStartdate, DateTime tdEnddate, int tnIgnoreprovider, int tnUserdefined, int tnOnlymodified, int tnProductwisefile, int tnIgnoresuffix)
@@ -551,7 +551,7 @@ namespace brilarix
                 {
                     if (System.Text.RegularExpressions.Regex.Match(loEx.StackTrace.ToString(), @":line (\d+)$").Index > 0)
                     {
-                        linenumber = Convert.ToInt32(loEx.StackTrace.Substring(loEx.StackTrace.IndexOf("line", 0) + 6));
+                        linenumber = Convert.ToInt32(System.Text.RegularExpressions.Regex.Match(loEx.StackTrace, @":line ([0-9]+)").Groups[1].Value);
                     }
                 }
 

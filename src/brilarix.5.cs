@@ -9,7 +9,7 @@ using System.IO ;
 
 namespace brilarix
 {
- public class brilarix : BLL.BllDisposable
+ public partial class brilarix : BLL.BllDisposable
  {
   public DataSet Brilarixmtfposition(Int32 tnOptionselected, string tcFilepath, string tcFilename, Ldcommon.ldclasslibrary loLdcommon, Int32 tnProductcode, DateTime tdTransactiondate, string tcVersioncontrol, string tcBackend, LdAddon.ldclasslibrary loLdAddon, Int32 tnIgnoreprovider, DateTime tdMarketdate, Int32 tnIpaddress, Int32 tnVarmargin, Int32 tnHasindicator, string tcExchangecode, string tcBooktypecode, string tcExchangeoperation, Int32 tnDealermaster, Int32 tnDealerfrontcode, Int32 tnLowestdealer, Int32 tnUsecommonscripmaster)
   {
