@@ -89,6 +89,7 @@ namespace brilarix
                 #endregion Create Directory
 
                 lcSql = "SELECT nTranid, iLabel, cFromfirm, cTofirm, cFromaccount, cToaccount";
+                lcSql += ", cFilename, iRowfilter";
                 lcSql += " FROM msbankmaptrans  WHERE nTranid = 36 ";
                 lcSql += " AND nFirmid = 93 ";
                 lcSql += " ORDER BY iSrNo";
@@ -106,6 +107,7 @@ namespace brilarix
 
                 lcSql = string.Empty;
                 lcSql += "SELECT distinct m.cFirmcode, m.cSrcsolid ";
+                lcSql += ", m.cClientcode, m.ccltname, m.cpannum, m.caadharnum ";
                 lcSql += "FROM sbclt_det m ";
                 lcSql += "WHERE length(rtrim(m.cSrcsolid))>0 ";
                 if (string.IsNullOrEmpty(tcFirmfilter))
@@ -121,6 +123,7 @@ namespace brilarix
                 lcSql += "and nvl(m.nModified,0) >= " + tnOnlymodified.ToString() + "";
                 lcSql += " UNION ";
                 lcSql += "SELECT distinct m.cFirmcode, m.cbenfacc ";
+                lcSql += ", m.cClientcode, m.ccltname, m.cpannum, m.caadharnum ";
                 lcSql += "FROM sbclt_det m, msfirminvestdetail p ";
                 lcSql += "WHERE length(rtrim(m.cbenfacc))>0 ";
                 lcSql += "and p.cClientcode = m.cClientcode ";
@@ -183,10 +186,12 @@ namespace brilarix
                     if (tnIgnoresuffix == 0)
                     {
                         lcSql += "SELECT distinct m.cFirmcode, p.cclientcode cClientcode ";
+                        lcSql += ", p.cclientcode, m.ccltname, m.cpannum, m.caadharnum ";
                     }
                     else
                     {
                         lcSql += "SELECT distinct m.cFirmcode, substr(p.cclientcode,1,8) cClientcode ";
+                        lcSql += ", substr(p.cclientcode,1,8), m.ccltname, m.cpannum, m.caadharnum ";
                     }
                     lcSql += "FROM sbclt_det m, msfirminvestdetail p ";
                     lcSql += "WHERE length(rtrim(m.cbenfacc))>0 ";
@@ -300,10 +305,10 @@ namespace brilarix
                         + lorsTrans.Rows[i]["caadharnum"].ToString().Trim() + ".");
                     lnCnttext++;
                 }
+                objStreamWriter?.Close();
                 var lognInsResult = loLdcommon.setUserImportFilesstat(DateTime.Now, "Bankmap", lcText1, "", "", 0, lnCntselected, lnCnttext,
                            new FileInfo(lcText1).Length, File.GetLastWriteTime(lcText1), 0, 0);
 
-                objStreamWriter?.Close();
 
                 loLdcommon.gcErrormessage = "File generated successfully. No of records - " + lorsTrans.Rows.Count.ToString();
                 if (loLdcommon.gcConn.State == ConnectionState.Open)

@@ -6,8 +6,8 @@ create table setupparameters (nmodule number(10), nsection number(10));
 create table errorlog (dlogged date, cerrorcode varchar2(20), cstacktrace varchar2(4000), cmessage varchar2(4000), cfirmnumber varchar2(20), cuserid varchar2(20), csql varchar2(4000));
 
 -- Bankmapping
-create table msbankmaptrans (ntranid number(10), ilabel number(10), cfromfirm varchar2(20), ctofirm varchar2(20), cfromaccount varchar2(30), ctoaccount varchar2(30), nfirmid number(10), isrno number(10));
-create table sbclt_det (cfirmcode varchar2(20), cclientcode varchar2(20), ccltname varchar2(100), cpannum varchar2(10), csrcsolid varchar2(20), cbenfacc varchar2(30), cscheme varchar2(20), cstatus varchar2(10), cdefaultclearingbank varchar2(50), cpayee_accno varchar2(30), cpayee_ifsc varchar2(11), cpayee_bankname varchar2(100), cpayee_branchname varchar2(100), caccmode varchar2(1), cbenf_benfid varchar2(30), cusercode varchar2(20), dcreated date, dmodified date, nmodified number(10), cmodified varchar2(1));
+create table msbankmaptrans (ntranid number(10), ilabel number(10), cfromfirm varchar2(20), ctofirm varchar2(20), cfromaccount varchar2(30), ctoaccount varchar2(30), cfilename varchar2(500), irowfilter number(10), nfirmid number(10), isrno number(10));
+create table sbclt_det (cfirmcode varchar2(20), cclientcode varchar2(20), ccltname varchar2(100), cpannum varchar2(10), caadharnum varchar2(12), csrcsolid varchar2(20), cbenfacc varchar2(30), cscheme varchar2(20), cstatus varchar2(10), cdefaultclearingbank varchar2(50), cpayee_accno varchar2(30), cpayee_ifsc varchar2(11), cpayee_bankname varchar2(100), cpayee_branchname varchar2(100), caccmode varchar2(1), cbenf_benfid varchar2(30), cusercode varchar2(20), dcreated date, dmodified date, nmodified number(10), cmodified varchar2(1));
 create table msfirminvestdetail (cfirmcode varchar2(20), cclientcode varchar2(20), cstatus varchar2(10), norder varchar2(10), cscheme varchar2(20), caccoutcode varchar2(20));
 
 -- Clientexportenabled
