@@ -85,27 +85,46 @@ namespace brilarix
                 //Get DataTable
                 tbl0 = new DataTable();
 
+                lcSQLCommand += "select distinct bgroup.id as FIRM_ID, bproduct.product_id as PRODUCT_ID, bproduct.name as NAME, bproduct.name1 as NAME1,";
+                lcSQLCommand += " bproduct.ntlldgrname, bproduct.grff, bproduct.crshrname, bproduct.regname," + SynonymLookup("nsic_code");
                 lcSQLCommand += FirmCondition(loLdcommon, tcFirmfilter);
+                lcSQLCommand += ") as NSIC_CODE," + SynonymLookup("cr_dr");
                 lcSQLCommand += FirmCondition(loLdcommon, tcFirmfilter) + PeriodCondition(tdStartdate, tdEnddate, tnOnlymodified);
+                lcSQLCommand += ") as CR_DR," + SynonymLookup("cash_flag");
                 lcSQLCommand += FirmCondition(loLdcommon, tcFirmfilter) + PeriodCondition(tdStartdate, tdEnddate, tnOnlymodified);
+                lcSQLCommand += ") as CASH_FLAG," + SynonymLookup("code2");
                 lcSQLCommand += FirmCondition(loLdcommon, tcFirmfilter) + PeriodCondition(tdStartdate, tdEnddate, tnOnlymodified);
+                lcSQLCommand += ") as CODE2," + SynonymLookup("cpr_code");
                 lcSQLCommand += FirmCondition(loLdcommon, tcFirmfilter) + PeriodCondition(tdStartdate, tdEnddate, tnOnlymodified);
+                lcSQLCommand += ") as cpr_code," + SynonymLookup("elements");
                 lcSQLCommand += FirmCondition(loLdcommon, tcFirmfilter) + PeriodCondition(tdStartdate, tdEnddate, tnOnlymodified);
+                lcSQLCommand += ") as ELEMENTS," + SynonymLookup("prod_categ");
                 lcSQLCommand += FirmCondition(loLdcommon, tcFirmfilter) + PeriodCondition(tdStartdate, tdEnddate, tnOnlymodified);
+                lcSQLCommand += ") as PROD_CATEG," + SynonymLookup("labelflag");
                 lcSQLCommand += FirmCondition(loLdcommon, tcFirmfilter) + PeriodCondition(tdStartdate, tdEnddate, tnOnlymodified);
+                lcSQLCommand += ") as LABELFLAG," + SynonymLookup("disctype");
                 lcSQLCommand += FirmCondition(loLdcommon, tcFirmfilter) + PeriodCondition(tdStartdate, tdEnddate, tnOnlymodified);
+                lcSQLCommand += ") as DISCTYPE," + SynonymLookup("discpattern");
                 lcSQLCommand += FirmCondition(loLdcommon, tcFirmfilter) + PeriodCondition(tdStartdate, tdEnddate, tnOnlymodified);
+                lcSQLCommand += ") as DISCPATTERN," + SynonymLookup("plsnotused");
                 lcSQLCommand += FirmCondition(loLdcommon, tcFirmfilter);
+                lcSQLCommand += ") as PLSNOTUSED, (select max(g.sodc_code) from bgroup g where g.id in (";
                 lcSQLCommand += loLdcommon.gcFirmnumber + ")";
+                lcSQLCommand += ") as SODC_CODE," + SynonymLookup("plsnotused2");
                 lcSQLCommand += FirmCondition(loLdcommon, tcFirmfilter);
+                lcSQLCommand += ") as PlsNOTUSED2, (select max(g.statecode) from bgroup g where g.id in (";
                 lcSQLCommand += loLdcommon.gcFirmnumber + ")";
+                lcSQLCommand += ") as STATECODE, ";
                 lcSQLCommand += tnOnlyNriclients.ToString();
+                lcSQLCommand += " as onlynri, case when ";
                 lcSQLCommand += tnIgnoresuffix.ToString();
+                lcSQLCommand += " = 1 then substr(synonym.code,1,8) else synonym.code end as CODE, substr(synonym.code,9) as SUFFIX,";
 
                 if (tnIgnoresuffix == 0 || tnProductwisefile == 0 || tnOnlyNriclients == 0)
                     lcSQLCommand += " '' as GST_REG_NO, ";
                 else
                     lcSQLCommand += " synonym.GSTIN as GST_REG_NO,";
+                lcSQLCommand += " bproduct.phoneno as PHONENO, bproduct.mobile_no as MOBILE_NO, bproduct.contact_person as CONTACT_PERSON, bproduct.lat_long as LAT_LONG";
 
                 if (tnUserdefinedfield1 != 0)
                 {
@@ -116,9 +135,15 @@ namespace brilarix
                     lcSQLCommand += ",''";
                 }
                 if (tnUserdefinedfield2 != 0)
+                {
                     lcSQLCommand += ", nvl(to_char(bproduct.udf" + tnUserdefinedfield2.ToString();
+                    lcSQLCommand += "),'') as udf" + tnUserdefinedfield2.ToString();
+                }
                 if (tnUserdefinedfield4 != 0)
+                {
                     lcSQLCommand += ", nvl(to_char(bproduct.udf" + tnUserdefinedfield4.ToString();
+                    lcSQLCommand += "),'') as BRAND_ID";
+                }
                 if (tnProductwisefile == 0)
                 {
                     if (tnExcludeNriclients == 1)
@@ -133,6 +158,7 @@ namespace brilarix
                     lcSQLCommand += ",nvl(to_char(bproduct.udf" + tnUserdefinedfield3.ToString() + "),'')";
                 else
                     lcSQLCommand += ",'' ";
+                lcSQLCommand += " from bproduct, synonym, bgroup where synonym.product_id = bproduct.product_id and bgroup.id = synonym.group_id";
 
                 //Ignore 
                 if (tnIgnoreprovider == 0)
@@ -165,6 +191,7 @@ namespace brilarix
                 if (tnProductwisefile == 0)
                 {
                     lcSQLCommand += " bproduct.GST_Reg_TYPE,";
+                    lcSQLCommand += " synonym.GSTIN";
                 }
                 else if (tnIgnoresuffix == 0)
                 {
@@ -282,11 +309,18 @@ namespace brilarix
             return string.Join(",", laNames);
         }
 
+        // the lookup's code row s: with tnOnlymodified 1, only one changed in the period
         private static string PeriodCondition(DateTime tdStartdate, DateTime tdEnddate, int tnOnlymodified)
         {
-            return tdStartdate.ToString("yyyy-MM-dd") + "','YYYY-MM-DD')"
-                 + tdEnddate.ToString("yyyy-MM-dd") + "','YYYY-MM-DD')"
-                 + tnOnlymodified.ToString();
+            return " and (trunc(s.delta_dd) between to_date('" + tdStartdate.ToString("yyyy-MM-dd") + "','YYYY-MM-DD')"
+                 + " and to_date('" + tdEnddate.ToString("yyyy-MM-dd") + "','YYYY-MM-DD')"
+                 + " or " + tnOnlymodified.ToString() + " = 0)";
+        }
+
+        // a firm-specific value of the client's code row, from that row in the firms that follow
+        private static string SynonymLookup(string tcColumn)
+        {
+            return " (select max(s." + tcColumn + ") from synonym s where s.code = synonym.code and s.group_id in (";
         }
 
     }
