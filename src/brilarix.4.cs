@@ -81,16 +81,21 @@ namespace brilarix
                     lcDatestring = lcDatestring + " and trunc(a.lmodified) <= to_date('" + tdEnddate.ToString("dd-MM-yyyy") + "','dd-MM-yyyy')";
                 }
 
+                // the product and pack rows, with what the filters read
+                string lcPacksource = " a.product as code, a.producttype, a.firm as keeper, b.firm as holder, a.lmodified, a.inactive from prodmaster a, prodfirm b where b.product = a.product";
+
                 string lcLogStr = string.Empty;
                 lcLogStr = lcFilepath + "Product_userimportfile_" + loLdcommon.gcUserid.Trim() + "_" + DateTime.Now.ToString("dd-MM-yyyy hh-mm-ss tt") + ".txt";
 
                 DataTable loData = new DataTable();
 
                 strStrsql = strStrsql + "select ";  
+                strStrsql = strStrsql + "* from (select";
                 strStrsql = strStrsql + " patindex('%[^ 0]%',trim(a.product))," ;
 
                 if (tnUserdefined == 0)
                 {
+                    strStrsql = strStrsql + " a.product, a.producttype, a.firm from (select";
                     strStrsql = strStrsql + " lpad(a.product,13,0) as product," ;
                     strStrsql = strStrsql + " case when b.master is null" ;
                     if (string.IsNullOrEmpty(tcFirmfilter))
@@ -101,9 +106,11 @@ namespace brilarix
                     {
                         strStrsql = strStrsql + " then  lpad(:firmfilter,9,0)";
                     }
+                    strStrsql = strStrsql + " else b.master end as firm,";
                     strStrsql = strStrsql + " to_date('" + tdStartdate.ToString("dd-MM-yyyy") + "','DD-MM-YYYY') as startdate,";
                     strStrsql = strStrsql + " to_date('" + tdEnddate.ToString("dd-MM-yyyy") + "','DD-MM-YYYY') as enddate,";
                     strStrsql = strStrsql + " Coalesce('" + tnOnlymodified.ToString() + "','') as onlymodified,";
+                    strStrsql = strStrsql + lcPacksource + " and b.master is null";
 
                     strStrsql = strStrsql + " union all";
                     strStrsql = strStrsql + " select lpad(a.product||trim(b.form),13,0) as product,";
@@ -116,9 +123,11 @@ namespace brilarix
                     {
                         strStrsql = strStrsql + " then  lpad(:firmfilter,9,0)";
                     }
+                    strStrsql = strStrsql + " else b.master end as firm,";
                     strStrsql = strStrsql + " to_date('" + tdStartdate.ToString("dd-MM-yyyy") + "','DD-MM-YYYY') as startdate,";
                     strStrsql = strStrsql + " to_date('" + tdEnddate.ToString("dd-MM-yyyy") + "','DD-MM-YYYY') as enddate,";
                     strStrsql = strStrsql + " Coalesce('" + tnOnlymodified.ToString() + "','') as onlymodified,";
+                    strStrsql = strStrsql + lcPacksource + " and b.master is null and b.form is not null";
 
                     strStrsql = strStrsql + " union all";
                     strStrsql = strStrsql + " select lpad(a.product||trim(b.innerpack),13,0) as product,";
@@ -131,9 +140,11 @@ namespace brilarix
                     {
                         strStrsql = strStrsql + " then  lpad(:firmfilter,9,0)";
                     }
+                    strStrsql = strStrsql + " else b.master end as firm,";
                     strStrsql = strStrsql + " to_date('" + tdStartdate.ToString("dd-MM-yyyy") + "','DD-MM-YYYY') as startdate,";
                     strStrsql = strStrsql + " to_date('" + tdEnddate.ToString("dd-MM-yyyy") + "','DD-MM-YYYY') as enddate,";
                     strStrsql = strStrsql + " Coalesce('" + tnOnlymodified.ToString() + "','') as onlymodified,";
+                    strStrsql = strStrsql + lcPacksource + " and b.master is null and b.innerpack is not null";
 
                     strStrsql = strStrsql + " union all";
                     strStrsql = strStrsql + " select lpad(a.product||trim(b.unitpack),13,0) as product,";
@@ -146,13 +157,15 @@ namespace brilarix
                     {
                         strStrsql = strStrsql + " then  lpad(:firmfilter,9,0)";
                     }
+                    strStrsql = strStrsql + " else b.master end as firm,";
                     strStrsql = strStrsql + " to_date('" + tdStartdate.ToString("dd-MM-yyyy") + "','DD-MM-YYYY') as startdate,";
                     strStrsql = strStrsql + " to_date('" + tdEnddate.ToString("dd-MM-yyyy") + "','DD-MM-YYYY') as enddate,";
                     strStrsql = strStrsql + " Coalesce('" + tnOnlymodified.ToString() + "','') as onlymodified,";
+                    strStrsql = strStrsql + lcPacksource + " and b.master is null and b.unitpack is not null";
 
-                    strStrsql = strStrsql + "";
-                    strStrsql = strStrsql + "";
-                    strStrsql = strStrsql + "";
+                    strStrsql = strStrsql + " union all";
+                    strStrsql = strStrsql + " select lpad(a.product,13,0) as product,";
+                    strStrsql = strStrsql + " case when b.master is null then lpad(";
                     if (string.IsNullOrEmpty(tcFirmfilter))
                     {
                         strStrsql = strStrsql + "" + loLdcommon.gcFirmnumber + ",9,0) ";
@@ -161,13 +174,15 @@ namespace brilarix
                     {
                         strStrsql = strStrsql + ":firmfilter,9,0)";
                     }
-                    strStrsql = strStrsql + "" + tdStartdate.ToString("dd-MM-yyyy") + "','dd-MM-yyyy')";
-                    strStrsql = strStrsql + "" + tdEnddate.ToString("dd-MM-yyyy") + "','dd-MM-yyyy')";
+                    strStrsql = strStrsql + " else b.master end as firm, to_date('" + tdStartdate.ToString("dd-MM-yyyy") + "','dd-MM-yyyy')";
+                    strStrsql = strStrsql + " as startdate, to_date('" + tdEnddate.ToString("dd-MM-yyyy") + "','dd-MM-yyyy')";
+                    strStrsql = strStrsql + " as enddate,";
                     strStrsql = strStrsql + " Coalesce('" + tnOnlymodified.ToString() + "','') as onlymodified,";
+                    strStrsql = strStrsql + lcPacksource + " and b.master is not null";
 
-                    strStrsql = strStrsql + "";
-                    strStrsql = strStrsql + "";
-                    strStrsql = strStrsql + "";
+                    strStrsql = strStrsql + " union all";
+                    strStrsql = strStrsql + " select lpad(a.product||trim(b.form),13,0) as product,";
+                    strStrsql = strStrsql + " case when b.master is null then lpad(";
                     if (string.IsNullOrEmpty(tcFirmfilter))
                     {
                         strStrsql = strStrsql + "" + loLdcommon.gcFirmnumber + ",9,0) ";
@@ -176,13 +191,15 @@ namespace brilarix
                     {
                         strStrsql = strStrsql + ":firmfilter,9,0)";
                     }
-                    strStrsql = strStrsql + "" + tdStartdate.ToString("dd-MM-yyyy") + "','dd-MM-yyyy')";
-                    strStrsql = strStrsql + "" + tdEnddate.ToString("dd-MM-yyyy") + "','dd-MM-yyyy')";
+                    strStrsql = strStrsql + " else b.master end as firm, to_date('" + tdStartdate.ToString("dd-MM-yyyy") + "','dd-MM-yyyy')";
+                    strStrsql = strStrsql + " as startdate, to_date('" + tdEnddate.ToString("dd-MM-yyyy") + "','dd-MM-yyyy')";
+                    strStrsql = strStrsql + " as enddate,";
                     strStrsql = strStrsql + " Coalesce('" + tnOnlymodified.ToString() + "','') as onlymodified,";
+                    strStrsql = strStrsql + lcPacksource + " and b.master is not null and b.form is not null";
 
-                    strStrsql = strStrsql + "";
-                    strStrsql = strStrsql + "";
-                    strStrsql = strStrsql + "";
+                    strStrsql = strStrsql + " union all";
+                    strStrsql = strStrsql + " select lpad(a.product||trim(b.innerpack),13,0) as product,";
+                    strStrsql = strStrsql + " case when b.master is null then lpad(";
                     if (string.IsNullOrEmpty(tcFirmfilter))
                     {
                         strStrsql = strStrsql + "" + loLdcommon.gcFirmnumber + ",9,0) ";
@@ -191,13 +208,15 @@ namespace brilarix
                     {
                         strStrsql = strStrsql + ":firmfilter,9,0)";
                     }
-                    strStrsql = strStrsql + "" + tdStartdate.ToString("dd-MM-yyyy") + "','dd-MM-yyyy')";
-                    strStrsql = strStrsql + "" + tdEnddate.ToString("dd-MM-yyyy") + "','dd-MM-yyyy')";
+                    strStrsql = strStrsql + " else b.master end as firm, to_date('" + tdStartdate.ToString("dd-MM-yyyy") + "','dd-MM-yyyy')";
+                    strStrsql = strStrsql + " as startdate, to_date('" + tdEnddate.ToString("dd-MM-yyyy") + "','dd-MM-yyyy')";
+                    strStrsql = strStrsql + " as enddate,";
                     strStrsql = strStrsql + " Coalesce('" + tnOnlymodified.ToString() + "','') as onlymodified,";
+                    strStrsql = strStrsql + lcPacksource + " and b.master is not null and b.innerpack is not null";
 
-                    strStrsql = strStrsql + "";
-                    strStrsql = strStrsql + "";
-                    strStrsql = strStrsql + "";
+                    strStrsql = strStrsql + " union all";
+                    strStrsql = strStrsql + " select lpad(a.product||trim(b.unitpack),13,0) as product,";
+                    strStrsql = strStrsql + " case when b.master is null then lpad(";
                     if (string.IsNullOrEmpty(tcFirmfilter))
                     {
                         strStrsql = strStrsql + "" + loLdcommon.gcFirmnumber + ",9,0) ";
@@ -206,13 +225,15 @@ namespace brilarix
                     {
                         strStrsql = strStrsql + ":firmfilter,9,0)";
                     }
-                    strStrsql = strStrsql + "" + tdStartdate.ToString("dd-MM-yyyy") + "','dd-MM-yyyy')";
-                    strStrsql = strStrsql + "" + tdEnddate.ToString("dd-MM-yyyy") + "','dd-MM-yyyy')";
+                    strStrsql = strStrsql + " else b.master end as firm, to_date('" + tdStartdate.ToString("dd-MM-yyyy") + "','dd-MM-yyyy')";
+                    strStrsql = strStrsql + " as startdate, to_date('" + tdEnddate.ToString("dd-MM-yyyy") + "','dd-MM-yyyy')";
+                    strStrsql = strStrsql + " as enddate,";
                     strStrsql = strStrsql + " Coalesce('" + tnOnlymodified.ToString() + "','') as onlymodified,";
+                    strStrsql = strStrsql + lcPacksource + " and b.master is not null and b.unitpack is not null";
 
-                    strStrsql = strStrsql + "";
-                    strStrsql = strStrsql + "";
-                    strStrsql = strStrsql + "";
+                    strStrsql = strStrsql + " union all";
+                    strStrsql = strStrsql + " select lpad(trim(a.defstr),13,0) as product,";
+                    strStrsql = strStrsql + " case when b.master is null then lpad(";
                     if (string.IsNullOrEmpty(tcFirmfilter))
                     {
                         strStrsql = strStrsql + "" + loLdcommon.gcFirmnumber + ",9,0) ";
@@ -221,9 +242,11 @@ namespace brilarix
                     {
                         strStrsql = strStrsql + "" + tcFirmfilter.Replace("@NM.", "") + ",9,0)";
                     }
-                    strStrsql = strStrsql + "" + tdStartdate.ToString("dd-MM-yyyy") + "','dd-MM-yyyy')";
-                    strStrsql = strStrsql + "" + tdEnddate.ToString("dd-MM-yyyy") + "','dd-MM-yyyy')";
+                    strStrsql = strStrsql + " else b.master end as firm, to_date('" + tdStartdate.ToString("dd-MM-yyyy") + "','dd-MM-yyyy')";
+                    strStrsql = strStrsql + " as startdate, to_date('" + tdEnddate.ToString("dd-MM-yyyy") + "','dd-MM-yyyy')";
+                    strStrsql = strStrsql + " as enddate,";
                     strStrsql = strStrsql + " Coalesce('" + tnOnlymodified.ToString() + "','') as onlymodified,";
+                    strStrsql = strStrsql + lcPacksource + " and length(trim(a.defstr)) > 0";
                 }
                 else
                 {
@@ -262,10 +285,10 @@ namespace brilarix
                 strStrsql = strStrsql + "";
                 strStrsql = strStrsql + "";
                 strStrsql = strStrsql + "";
-                strStrsql = strStrsql + "";
+                strStrsql = strStrsql + " ) a where lpad(a.keeper,9,0) = lpad(";
                 strStrsql = strStrsql + "" + loLdcommon.gcFirmnumber + ",9,0) ";
-                strStrsql = strStrsql + "" + tnIgnoresuffix.ToString() + ",";
-                strStrsql = strStrsql + "";
+                strStrsql = strStrsql + " and a.code = decode(" + tnIgnoresuffix.ToString() + ",";
+                strStrsql = strStrsql + " 1, substr(a.code,1,8), a.code)";
                 strStrsql = strStrsql + "";
                 strStrsql = strStrsql + "";
                 strStrsql = strStrsql + "";
@@ -323,7 +346,7 @@ namespace brilarix
                 strStrsql = strStrsql + "";
                 strStrsql = strStrsql + "";
                 strStrsql = strStrsql + "";
-                strStrsql = strStrsql + "";
+                strStrsql = strStrsql + " and lpad(a.holder,9,0) = lpad(";
                 if (tnOnlymodified == 1)
                 {
                     strStrsql = strStrsql + "";
@@ -344,26 +367,35 @@ namespace brilarix
                 }
                 if (tnOnlyactiveclient == 1)
                 {
-                    strStrsql = strStrsql + "";
+                    strStrsql = strStrsql + " and a.inactive = 0";
                 }
                 strStrsql = strStrsql + lcDatestring;
                 if (tnEntireclient == 0)
                 {
+                    strStrsql = strStrsql + " and a.firm = lpad(";
                     strStrsql = strStrsql + ":clientlike,9,0) ";
                 }
                 if (tnIgnoreprovider == 0)
                 {
-                    strStrsql = strStrsql + "";
+                    strStrsql = strStrsql + " and upper(a.producttype) not like '%PROV%'";
                 }
                 if (tnOnlymodified == 1)
                 {
-                    strStrsql = strStrsql + "" + tdStartdate.ToString("dd-MM-yyyy") + "','dd-MM-yyyy')";
+                    strStrsql = strStrsql + " and trunc(a.lmodified) >= to_date('" + tdStartdate.ToString("dd-MM-yyyy") + "','dd-MM-yyyy')";
                 }
                 strStrsql = strStrsql + "";
                 strStrsql = strStrsql + "";
                 if (tnProductwisefile == 1)
                 {
-                    strStrsql = strStrsql + "";
+                    strStrsql = strStrsql + " union all select patindex('%[^ 0]%',trim(a.product)), a.product, a.producttype, a.firm from (select";
+                    if (tnIgnoresuffix == 0)
+                    {
+                        strStrsql = strStrsql + " trim(a.product) as product,";
+                    }
+                    else
+                    {
+                        strStrsql = strStrsql + " substr(trim(a.product),1,8) as product,";
+                    }
                     if (tnIgnoresuffix == 0)
                     {
                         strStrsql = strStrsql + "";
@@ -372,15 +404,7 @@ namespace brilarix
                     {
                         strStrsql = strStrsql + "";
                     }
-                    if (tnIgnoresuffix == 0)
-                    {
-                        strStrsql = strStrsql + "";
-                    }
-                    else
-                    {
-                        strStrsql = strStrsql + "";
-                    }
-                    strStrsql = strStrsql + "";
+                    strStrsql = strStrsql + " case when b.master is null then lpad(b.firm,9,0) else b.master end as firm," + lcPacksource;
                     strStrsql = strStrsql + "";
                     strStrsql = strStrsql + "";
                     strStrsql = strStrsql + "";
@@ -431,7 +455,7 @@ namespace brilarix
                     strStrsql = strStrsql + "";
                     strStrsql = strStrsql + "";
                     strStrsql = strStrsql + "";
-                    strStrsql = strStrsql + "";
+                    strStrsql = strStrsql + " ) a where lpad(a.holder,9,0) = lpad(";
                     if (tnIgnoresuffix == 1)
                     {
                         strStrsql = strStrsql + "";
@@ -457,21 +481,22 @@ namespace brilarix
                     strStrsql = strStrsql + "";
                     if (tnOnlyactiveclient == 1)
                     {
-                        strStrsql = strStrsql + "";
+                        strStrsql = strStrsql + " and a.inactive = 0";
                     }
                     strStrsql = strStrsql + "";
                     strStrsql = strStrsql + lcDatestring;
                     if (tnEntireclient == 0)
                     {
+                        strStrsql = strStrsql + " and a.firm = lpad(";
                         strStrsql = strStrsql + ":clientlike,9,0) ";
                     }
                     if (tnIgnoreprovider == 0)
                     {
-                        strStrsql = strStrsql + "";
+                        strStrsql = strStrsql + " and upper(a.producttype) not like '%PROV%'";
                     }
                     if (tnOnlymodified == 1)
                     {
-                        strStrsql = strStrsql + "" + tdStartdate.ToString("dd-MM-yyyy") + "','dd-MM-yyyy')";
+                        strStrsql = strStrsql + " and trunc(a.lmodified) >= to_date('" + tdStartdate.ToString("dd-MM-yyyy") + "','dd-MM-yyyy')";
                     }
                     strStrsql = strStrsql + "";
                     strStrsql = strStrsql + "";

@@ -14,3 +14,7 @@ create table msfirminvestdetail (cfirmcode varchar2(20), cclientcode varchar2(20
 create table bproduct (product_id varchar2(20), name varchar2(100), name1 varchar2(100), ntlldgrname varchar2(100), grff varchar2(100), crshrname varchar2(100), regname varchar2(100), phoneno varchar2(20), mobile_no varchar2(20), contact_person varchar2(100), lat_long varchar2(50), inactive number(1), delta_dd date, u_entdt date, stkratio number(10,2), gst_reg_type varchar2(20), udf1 varchar2(100), udf2 varchar2(100), udf3 varchar2(100), udf4 varchar2(100));
 create table synonym (code varchar2(20), product_id varchar2(20), group_id number(10), gstin varchar2(15), cr_dr varchar2(2), cash_flag varchar2(1), code2 varchar2(20), cpr_code varchar2(20), elements varchar2(50), prod_categ varchar2(20), labelflag varchar2(1), disctype varchar2(10), discpattern varchar2(20), nsic_code varchar2(20), plsnotused varchar2(20), plsnotused2 varchar2(20), delta_dd date);
 create table bgroup (id number(10), sodc_code varchar2(20), statecode varchar2(2));
+
+-- Productenabled: the product master (firm: the firm that keeps it) and the firm's products with their packs
+create table prodmaster (product varchar2(13), producttype varchar2(20), firm number(9), lmodified date, inactive number(1), defstr varchar2(13));
+create table prodfirm (product varchar2(13), firm number(9), master varchar2(9), form varchar2(4), innerpack varchar2(4), unitpack varchar2(4));

@@ -3,6 +3,8 @@
 // ('yyyy-MM-dd', or with ' HH:mm:ss'), so that they compare as Oracle's dates do.
 using System;
 using System.Globalization;
+using System.Text;
+using System.Text.RegularExpressions;
 using Microsoft.Data.Sqlite;
 
 namespace Oracle.ManagedDataAccess.Client
@@ -17,6 +19,9 @@ namespace Oracle.ManagedDataAccess.Client
             toConnection.CreateFunction<object, object>("to_char", ToChar, true);
             toConnection.CreateFunction<object, object, object>("lpad", (toText, toLength) => Lpad(toText, toLength, " "), true);
             toConnection.CreateFunction<object, object, object, object>("lpad", Lpad, true);
+            toConnection.CreateFunction<object, object, object, object, object>("decode", Decode, true);
+            // not Oracle's: the product's own database provides patindex, and Productenabled calls it
+            toConnection.CreateFunction<object, object, object>("patindex", Patindex, true);
         }
 
         internal static string IsoDate(DateTime tdDate)
@@ -84,6 +89,43 @@ namespace Oracle.ManagedDataAccess.Client
                 lcPadding = lcPadding + lcPad;
             }
             return lcPadding.Substring(0, lnLength - lcText.Length) + lcText;
+        }
+    
+        private static object Decode(object toValue, object toSearch, object toResult, object toDefault)
+        {
+            return Text(toValue) == Text(toSearch) ? toResult : toDefault;
+        }
+
+        // the 1-based position of the first match of a LIKE pattern with [ ] classes, 0 when none
+        private static object Patindex(object toPattern, object toText)
+        {
+            if (IsNull(toPattern) || IsNull(toText))
+            {
+                return DBNull.Value;
+            }
+            string lcPattern = Text(toPattern);
+            StringBuilder loRegex = new StringBuilder(lcPattern.StartsWith("%") ? string.Empty : "^");
+            for (int i = 0; i < lcPattern.Length; i++)
+            {
+                char lcChar = lcPattern[i];
+                int lnClose = lcPattern.IndexOf(']', i + 1);
+                if (lcChar == '[' && lnClose > i)
+                {
+                    loRegex.Append('[').Append(lcPattern.Substring(i + 1, lnClose - i - 1).Replace("\\", "\\\\")).Append(']');
+                    i = lnClose;
+                }
+                else if (lcChar == '%')
+                {
+                    loRegex.Append(i == 0 || i == lcPattern.Length - 1 ? string.Empty : ".*?");
+                }
+                else
+                {
+                    loRegex.Append(lcChar == '_' ? "." : Regex.Escape(lcChar.ToString()));
+                }
+            }
+            loRegex.Append(lcPattern.EndsWith("%") ? string.Empty : "$");
+            Match loMatch = Regex.Match(Text(toText), loRegex.ToString(), RegexOptions.IgnoreCase | RegexOptions.Singleline);
+            return loMatch.Success ? loMatch.Index + 1 : 0;
         }
     }
 }
