@@ -90,7 +90,7 @@ namespace Oracle.ManagedDataAccess.Client
             }
             return lcPadding.Substring(0, lnLength - lcText.Length) + lcText;
         }
-    
+
         private static object Decode(object toValue, object toSearch, object toResult, object toDefault)
         {
             return Text(toValue) == Text(toSearch) ? toResult : toDefault;
