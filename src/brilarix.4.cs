@@ -240,7 +240,7 @@ namespace brilarix
                     }
                     else
                     {
-                        strStrsql = strStrsql + "" + tcFirmfilter.Replace("@NM.", "") + ",9,0)";
+                        strStrsql = strStrsql + ":firmfilter,9,0)";
                     }
                     strStrsql = strStrsql + " else b.master end as firm, to_date('" + tdStartdate.ToString("dd-MM-yyyy") + "','dd-MM-yyyy')";
                     strStrsql = strStrsql + " as startdate, to_date('" + tdEnddate.ToString("dd-MM-yyyy") + "','dd-MM-yyyy')";

@@ -76,6 +76,12 @@ namespace tests
                 Assert.Equal("0000000000033,000000012 000000000033F,000000012 000000000033I,000000012 000000000033U,000000012"
                     + " 0000000000022,000000094 000000000022F,000000094 000000000022I,000000094 000000000022U,000000094",
                     Lines(Run(loDatabase, "94", 0, out loLdcommon, out lcFile)));
+
+                // the filter is a value: a firm code that is not a number is compared, not read as SQL
+                AddProduct(loDatabase, "44", 0, null, "2026-05-01");
+                loDatabase.Execute("update prodfirm set firm = 'F94' where product = '44'");
+                Assert.Equal("0000000000044,000000F94 000000000044F,000000F94 000000000044I,000000F94 000000000044U,000000F94",
+                    Lines(Run(loDatabase, "F94", 0, out loLdcommon, out lcFile)));
             }
         }
 
