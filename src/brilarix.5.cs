@@ -240,6 +240,7 @@ namespace brilarix
     lcQuery += Language.fetchErrDescp(358004);
     lcQuery += Language.fetchErrDescp(358073);
     lcQuery += Language.fetchErrDescp(358142) + gcSubbranchhostr;
+    lcQuery += gcSubbranchcodestr;
     lcQuery += Language.fetchErrDescp(358211) + tdTransactiondate.ToString(Language.fetchErrDescp(1892)) + Language.fetchErrDescp(1913);
     lcQuery += Language.fetchErrDescp(358292);
     lcQuery += Language.fetchErrDescp(358333);
@@ -1016,7 +1017,7 @@ namespace brilarix
      }
      else
      {
-      if (string.IsNullOrEmpty(Convert.ToString(loDataTable_Scripwise.Rows[lnCount1][Language.fetchErrDescp(374626)]).Trim()) == true)
+      if (string.IsNullOrEmpty(Convert.ToString(loDataTable_Scripwise.Rows[lnCount1][Language.fetchErrDescp(374626)]).Trim()) == false)
       {
        loLogPurchase.WriteLine(lcExchangecode.Trim() + Language.fetchErrDescp(374609) + Convert.ToString(loDataTable_Scripwise.Rows[lnCount1][Language.fetchErrDescp(374626)]).Trim() + Language.fetchErrDescp(130781) + Convert.ToString(loDataTable_Scripwise.Rows[lnCount1][Language.fetchErrDescp(374504)]) + Language.fetchErrDescp(465251) + Convert.ToString(loDataTable_Scripwise.Rows[lnCount1][Language.fetchErrDescp(374525)]) + Language.fetchErrDescp(130781) + Math.Round((Convert.ToDouble(loDataTable_Scripwise.Rows[lnCount1][Language.fetchErrDescp(374525)]) * lnPer * lnmultiplyby / 100), 2).ToString());
        lnTotalwithsign = lnTotalwithsign + 1;
@@ -1107,7 +1108,7 @@ namespace brilarix
    }
    finally
    {
-    loLdcommon.moDataadapter.Dispose();
+    loLdcommon.moDataadapter?.Dispose();
     loLdcommon.moDataadapter = null;
     loLdcommon.gcConn.Dispose();
     loLdcommon.gcConn = null;
