@@ -35,6 +35,7 @@ namespace brilarix
             StreamWriter objWriter = null;
             string lcSQLCommand = string.Empty;
             DataTable tbl0 = null;
+            OracleCommand loCommand = null;
             try
             {
                 #region variable declarations
@@ -205,7 +206,7 @@ namespace brilarix
                 }
 
                 #endregion
-                OracleCommand loCommand = new OracleCommand(lcSQLCommand, loLdcommon.gcConn);
+                loCommand = new OracleCommand(lcSQLCommand, loLdcommon.gcConn);
                 loCommand.BindByName = true;
                 if (!string.IsNullOrEmpty(tcFirmfilter))
                 {
@@ -287,6 +288,8 @@ namespace brilarix
                 if (loLdcommon.moDataadapter != null)
                     loLdcommon.moDataadapter.Dispose();
                 loLdcommon.moDataadapter = null;
+                if (loCommand != null)
+                    loCommand.Dispose();
                 if (loLdcommon.gcConn != null)
                     loLdcommon.gcConn.Dispose();
                 loLdcommon.gcConn = null;

@@ -32,6 +32,7 @@ namespace brilarix
 
             StreamWriter loStreamwriter = null;
             string strStrsql = String.Empty;
+            OracleCommand loCommand = null;
 
             try
             {
@@ -85,7 +86,7 @@ namespace brilarix
                 string lcPacksource = " a.product as code, a.producttype, a.firm as keeper, b.firm as holder, a.lmodified, a.inactive from prodmaster a, prodfirm b where b.product = a.product";
 
                 string lcLogStr = string.Empty;
-                lcLogStr = lcFilepath + "Product_userimportfile_" + loLdcommon.gcUserid.Trim() + "_" + DateTime.Now.ToString("dd-MM-yyyy hh-mm-ss tt") + ".txt";
+                lcLogStr = Path.Combine(lcFilepath, "Product_userimportfile_" + loLdcommon.gcUserid.Trim() + "_" + DateTime.Now.ToString("dd-MM-yyyy hh-mm-ss tt") + ".txt");
 
                 DataTable loData = new DataTable();
 
@@ -506,7 +507,7 @@ namespace brilarix
                 strStrsql = strStrsql + " )";
                 strStrsql = strStrsql + "order by firm,product";
 
-                OracleCommand loCommand = new OracleCommand(strStrsql, loLdcommon.gcConn);
+                loCommand = new OracleCommand(strStrsql, loLdcommon.gcConn);
                 loCommand.BindByName = true;
                 if (!string.IsNullOrEmpty(tcFirmfilter))
                 {
@@ -608,6 +609,10 @@ namespace brilarix
                     loLdcommon.moDataadapter.Dispose();
                 }
                 loLdcommon.moDataadapter = null;
+                if (loCommand != null)
+                {
+                    loCommand.Dispose();
+                }
                 loLdcommon.gcConn.Dispose();
                 loLdcommon.gcConn = null;
 

@@ -40,7 +40,7 @@ namespace Oracle.ManagedDataAccess.Client
         }
     }
 
-    public class OracleCommand
+    public class OracleCommand : IDisposable
     {
         internal string CommandText;
         internal OracleConnection Connection;
@@ -87,6 +87,11 @@ namespace Oracle.ManagedDataAccess.Client
                 loCommand.Parameters.AddWithValue(":" + loParameter.ParameterName.TrimStart(':'), loValue);
             }
             return loCommand;
+        }
+
+        // each call makes and disposes its own SQLite command, so nothing is held between calls
+        public void Dispose()
+        {
         }
     }
 }
