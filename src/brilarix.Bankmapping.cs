@@ -63,18 +63,10 @@ namespace brilarix
                     try
                     {
                         //create directory if it doesn't exist
-                        DirectoryInfo objUpload = System.IO.Directory.CreateDirectory(lcDirectory);
+                        System.IO.Directory.CreateDirectory(lcDirectory);
                     }
                     catch (Exception e)
                     {
-                        string lcMessage = string.Empty;
-                        if (Regex.IsMatch(e.StackTrace, @":line [0-9]"))
-                        {
-                            if (Regex.Match(e.StackTrace, @":line [0-9]").Index > 0)
-                            {
-                                lcMessage = Convert.ToString(e.StackTrace.Substring(e.StackTrace.IndexOf(":line ", 0) + 6));
-                            }
-                        }
                         loLdcommon.gcErrormessage = "ERROR: " + "Please check if the folder " + lcDirectory + " is present, and try again.";//(E350)
                         loLdcommon.WriteToErrorLog("ERR10000", e.StackTrace, loLdcommon.gcErrormessage, "", "", lcSql);
                         //clean up
@@ -95,7 +87,7 @@ namespace brilarix
                 lcSql += " ORDER BY iSrNo";
 
                 loLdcommon.moDataadapter = new OracleDataAdapter(lcSql, loLdcommon.gcConn);
-                int lnRetVal = loLdcommon.moDataadapter.Fill(tblFilename);
+                loLdcommon.moDataadapter.Fill(tblFilename);
 
                 string lcFirmfil = (string.IsNullOrEmpty(tcFirmfilter)) ? " and m.cFirmcode= '" + loLdcommon.gcFirmnumber + "' " : "and m.cFirmcode " + tcFirmfilter.Replace("==", "=") + "'";
                 string lcModifiedDate = string.Empty;
@@ -269,7 +261,7 @@ namespace brilarix
                     loLdcommon.moDataadapter.SelectCommand.Parameters.Add(new OracleParameter("pClientcode", (object)tcClientcode ?? DBNull.Value));
                 }
                 DataTable lorsTrans = new DataTable();
-                lnRetVal = loLdcommon.moDataadapter.Fill(lorsTrans);
+                loLdcommon.moDataadapter.Fill(lorsTrans);
                 if (lorsTrans.Rows.Count == 0)
                 {
                     if (loLdcommon.gcConn.State == ConnectionState.Open)
@@ -283,17 +275,16 @@ namespace brilarix
                     lorsTrans?.Dispose();
                     lorsTrans = null;
                     lcSql = null;
-                    DataTable lortrns2 = null;
-                    return lortrns2;
+                    return null;
                 }
 
-                string lcText1 = string.Concat(lcDirectory, @"\", DateTime.Now.ToString("yyyyMMdd"), "_", tcFilename);
-                objStreamWriter = new StreamWriter(lcText1);
+                string lcExportfile = string.Concat(lcDirectory, @"\", DateTime.Now.ToString("yyyyMMdd"), "_", tcFilename);
+                objStreamWriter = new StreamWriter(lcExportfile);
                 objStreamWriter.WriteLine("pos - line from " + DateTime.Now.ToString("hh:mm:ss"));
                 long lnCntselected = lorsTrans.Rows.Count;
                 long lnCnttext = 0;
                 DataRow loRow = tblFilename.NewRow();
-                loRow["cFilename"] = lcText1;
+                loRow["cFilename"] = lcExportfile;
                 loRow["iRowfilter"] = 0;
                 tblFilename.Rows.Add(loRow);
 
@@ -306,8 +297,8 @@ namespace brilarix
                     lnCnttext++;
                 }
                 objStreamWriter?.Close();
-                var lognInsResult = loLdcommon.setUserImportFilesstat(DateTime.Now, "Bankmap", lcText1, "", "", 0, lnCntselected, lnCnttext,
-                           new FileInfo(lcText1).Length, File.GetLastWriteTime(lcText1), 0, 0);
+                loLdcommon.setUserImportFilesstat(DateTime.Now, "Bankmap", lcExportfile, "", "", 0, lnCntselected, lnCnttext,
+                           new FileInfo(lcExportfile).Length, File.GetLastWriteTime(lcExportfile), 0, 0);
 
 
                 loLdcommon.gcErrormessage = "File generated successfully. No of records - " + lorsTrans.Rows.Count.ToString();
@@ -315,8 +306,6 @@ namespace brilarix
                 {
                     loLdcommon.gcConn.Close();
                 }
-                objStreamWriter?.Dispose();
-
                 objStreamWriter?.Dispose();
                 objStreamWriter = null;
                 lcSql = null;
@@ -347,8 +336,7 @@ namespace brilarix
                 objStreamWriter?.Dispose();
                 objStreamWriter = null;
                 tblFilename = null;
-                DataTable lorstemp = null;
-                return lorstemp;
+                return null;
             }
             finally
             {
