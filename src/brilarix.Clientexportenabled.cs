@@ -34,7 +34,7 @@ namespace brilarix
             }
             StreamWriter objWriter = null;
             string lcSQLCommand = string.Empty;
-            DataTable tbl0 = null;
+            DataTable loClients = null;
             OracleCommand loCommand = null;
             try
             {
@@ -55,12 +55,10 @@ namespace brilarix
                 {
                     try
                     {
-                        DirectoryInfo di = System.IO.Directory.CreateDirectory(lcfilepath);
+                        System.IO.Directory.CreateDirectory(lcfilepath);
                     }
                     catch (Exception ex)
                     {
-                        string lcSourceofError = ""; string lcLinenumber = "";
-                        if (Regex.IsMatch(ex.StackTrace, "(?<=line)(.|\n|\r)+")) { if (Regex.Match(ex.StackTrace, "(?<=line)(.|\n|\r)+").Index > 0) { lcLinenumber = Convert.ToString(ex.StackTrace.Substring(ex.StackTrace.IndexOf("line", 0) + 6)); } }
                         loLdcommon.gcErrormessage = "Directory : " + lcfilepath + " does not exist and unable to create new directory." + " Reason : System does not have permission to create the directory";
                         loLdcommon.WriteToErrorLog("GSSDI50", ex.StackTrace, loLdcommon.gcErrormessage, "", "100001", lcSQLCommand);
                         if (loLdcommon.gcConn.State == ConnectionState.Open)
@@ -84,7 +82,7 @@ namespace brilarix
                 else
                     lcfilename = lcfilepath + "\\RS_CVT_CUSTOMERS_" + loLdcommon.gcUserid.Trim() + "_" + System.DateTime.Now.ToString("yyyyMMddHHmmss") + "_NRI" + ".txt";
                 //Get DataTable
-                tbl0 = new DataTable();
+                loClients = new DataTable();
 
                 lcSQLCommand += "select distinct bgroup.id as FIRM_ID, bproduct.product_id as PRODUCT_ID, bproduct.name as NAME, bproduct.name1 as NAME1,";
                 lcSQLCommand += " bproduct.ntlldgrname, bproduct.grff, bproduct.crshrname, bproduct.regname," + SynonymLookup("nsic_code");
@@ -215,59 +213,59 @@ namespace brilarix
                         loCommand.Parameters.Add("firm" + j, OracleDbType.Varchar2).Value = laFirms[j].Trim();
                 }
                 loLdcommon.moDataadapter = new OracleDataAdapter(loCommand);
-                int lnrowscount = loLdcommon.moDataadapter.Fill(tbl0);
+                loLdcommon.moDataadapter.Fill(loClients);
                 objWriter = new StreamWriter(lcfilename);
                 objWriter.WriteLine("File Created at -- " + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
                 int lntotalrecord = 0;
-                for (int i = 0; i <= tbl0.Rows.Count - 1; i++)
+                for (int i = 0; i <= loClients.Rows.Count - 1; i++)
                 {
-                    objWriter.WriteLine(Convert.ToString(tbl0.Rows[i]["SODC_CODE"]).Trim() + "|"
-                                     + Convert.ToString(tbl0.Rows[i]["FIRM_ID"]).Trim() + "|"
-                                     + Convert.ToString(tbl0.Rows[i]["CODE"]).Trim() + "|"
-                                     + Convert.ToString(tbl0.Rows[i]["PRODUCT_ID"]).Trim() + "|"
-                                     + Convert.ToString(tbl0.Rows[i]["NAME"]).PadRight(45, ' ').Substring(0, 45).Trim() + "|"
-                                     + (Convert.ToString(tbl0.Rows[i]["NAME1"]).Trim()
-                                      + Convert.ToString(tbl0.Rows[i]["ntlldgrname"]).Trim()
-                                      + Convert.ToString(tbl0.Rows[i]["grff"]).Trim()
-                                      + Convert.ToString(tbl0.Rows[i]["crshrname"]).Trim()
-                                      + Convert.ToString(tbl0.Rows[i]["regname"]).Trim()).PadRight(100, ' ').Substring(0, 100).Trim() + "|"
-                                     + Convert.ToString(tbl0.Rows[i]["CR_DR"]).Trim() + "|"
-                                     + Convert.ToString(tbl0.Rows[i]["CASH_FLAG"]).Trim() + "|"
-                                     + Convert.ToString(tbl0.Rows[i]["PHONENO"]).Trim() + "|"
-                                     + ((tnProductwisefile == 1 || tnExcludeNriclients == 1 || tnOnlyNriclients == 1) && Convert.ToString(tbl0.Rows[i]["CODE2"]).Trim().PadRight(2, ' ').Substring(0, 2) != "OM" ? Convert.ToString(tbl0.Rows[i]["CODE2"]).Trim() + Convert.ToString(tbl0.Rows[i]["cpr_code"]).Trim() : Convert.ToString(tbl0.Rows[i]["CODE2"]).Trim()) + "|"
-                                     + (tnProductwisefile == 1 || tnExcludeNriclients == 1 ? (Convert.ToString(tbl0.Rows[i]["CODE2"]).Trim().PadRight(2, ' ').Substring(0, 2) == "OM" ? "OMEB" : "OMIN") : Convert.ToString(tbl0.Rows[i]["CODE2"]).Trim()) + "|"
-                                     + Convert.ToString(tbl0.Rows[i]["cpr_code"]).Trim() + "|"
-                                     + Convert.ToString(tbl0.Rows[i]["MOBILE_NO"]).Trim() + "|"
-                                     + Convert.ToString(tbl0.Rows[i]["PlsNOTUSED2"]).Trim() + "|"
-                                     + Convert.ToString(tbl0.Rows[i]["ELEMENTS"]).Trim() + "|"
-                                     + Convert.ToString(tbl0.Rows[i]["NSIC_CODE"]).Trim() + "|"
-                                     + Convert.ToString(tbl0.Rows[i]["PLSNOTUSED"]).Trim() + "|"
-                                     + Convert.ToString(tbl0.Rows[i]["PROD_CATEG"]).Trim() + "|"
-                                     + Convert.ToString(tbl0.Rows[i]["LABELFLAG"]).Trim() + "|"
-                                     + Convert.ToString(tbl0.Rows[i]["CONTACT_PERSON"]).Trim() + "|"
-                                     + Convert.ToString(tbl0.Rows[i]["STATECODE"]).Trim() + "|"
-                                     + Convert.ToString(tbl0.Rows[i]["LAT_LONG"]).Trim() + "|"
-            + (tnUserdefinedfield4 != 0 ? Convert.ToString(tbl0.Rows[i]["BRAND_ID"]).Trim().PadRight(10, ' ').Substring(0, 10).Trim() : "") + "|"
-                                     + (tnUserdefinedfield2 != 0 ? Convert.ToString(tbl0.Rows[i]["udf" + tnUserdefinedfield2.ToString()]).Trim().PadRight(10, ' ').Substring(0, 10).Trim() : "") + "|"
-                                     + (tnProductwisefile == 1 || tnExcludeNriclients == 1 || tnOnlyNriclients == 1 ? (Convert.ToString(tbl0.Rows[i]["CODE2"]).Trim().PadRight(2, ' ').Substring(0, 2) != "OM" ? Convert.ToString(tbl0.Rows[i]["CODE2"]).Trim() + Convert.ToString(tbl0.Rows[i]["cpr_code"]).Trim() : Convert.ToString(tbl0.Rows[i]["cpr_code"]).Trim()) : "") + "|"
-                                     + Convert.ToString(tbl0.Rows[i]["DISCTYPE"]).Trim() + "|"
-                                     + Convert.ToString(tbl0.Rows[i]["DISCPATTERN"]).Trim() + "|"
-                                     + (tnProductwisefile == 1 || tnExcludeNriclients == 1 || tnOnlyNriclients == 1 ? Convert.ToString(tbl0.Rows[i]["CODE2"]).Trim() + Convert.ToString(tbl0.Rows[i]["cpr_code"]).Trim() : "") + "|"
-                                     + (tnProductwisefile == 1 || tnExcludeNriclients == 1 || tnIgnoresuffix == 1 ? Convert.ToString(tbl0.Rows[i]["SUFFIX"]) : "")
+                    objWriter.WriteLine(Convert.ToString(loClients.Rows[i]["SODC_CODE"]).Trim() + "|"
+                                     + Convert.ToString(loClients.Rows[i]["FIRM_ID"]).Trim() + "|"
+                                     + Convert.ToString(loClients.Rows[i]["CODE"]).Trim() + "|"
+                                     + Convert.ToString(loClients.Rows[i]["PRODUCT_ID"]).Trim() + "|"
+                                     + Convert.ToString(loClients.Rows[i]["NAME"]).PadRight(45, ' ').Substring(0, 45).Trim() + "|"
+                                     + (Convert.ToString(loClients.Rows[i]["NAME1"]).Trim()
+                                      + Convert.ToString(loClients.Rows[i]["ntlldgrname"]).Trim()
+                                      + Convert.ToString(loClients.Rows[i]["grff"]).Trim()
+                                      + Convert.ToString(loClients.Rows[i]["crshrname"]).Trim()
+                                      + Convert.ToString(loClients.Rows[i]["regname"]).Trim()).PadRight(100, ' ').Substring(0, 100).Trim() + "|"
+                                     + Convert.ToString(loClients.Rows[i]["CR_DR"]).Trim() + "|"
+                                     + Convert.ToString(loClients.Rows[i]["CASH_FLAG"]).Trim() + "|"
+                                     + Convert.ToString(loClients.Rows[i]["PHONENO"]).Trim() + "|"
+                                     + ((tnProductwisefile == 1 || tnExcludeNriclients == 1 || tnOnlyNriclients == 1) && Convert.ToString(loClients.Rows[i]["CODE2"]).Trim().PadRight(2, ' ').Substring(0, 2) != "OM" ? Convert.ToString(loClients.Rows[i]["CODE2"]).Trim() + Convert.ToString(loClients.Rows[i]["cpr_code"]).Trim() : Convert.ToString(loClients.Rows[i]["CODE2"]).Trim()) + "|"
+                                     + (tnProductwisefile == 1 || tnExcludeNriclients == 1 ? (Convert.ToString(loClients.Rows[i]["CODE2"]).Trim().PadRight(2, ' ').Substring(0, 2) == "OM" ? "OMEB" : "OMIN") : Convert.ToString(loClients.Rows[i]["CODE2"]).Trim()) + "|"
+                                     + Convert.ToString(loClients.Rows[i]["cpr_code"]).Trim() + "|"
+                                     + Convert.ToString(loClients.Rows[i]["MOBILE_NO"]).Trim() + "|"
+                                     + Convert.ToString(loClients.Rows[i]["PlsNOTUSED2"]).Trim() + "|"
+                                     + Convert.ToString(loClients.Rows[i]["ELEMENTS"]).Trim() + "|"
+                                     + Convert.ToString(loClients.Rows[i]["NSIC_CODE"]).Trim() + "|"
+                                     + Convert.ToString(loClients.Rows[i]["PLSNOTUSED"]).Trim() + "|"
+                                     + Convert.ToString(loClients.Rows[i]["PROD_CATEG"]).Trim() + "|"
+                                     + Convert.ToString(loClients.Rows[i]["LABELFLAG"]).Trim() + "|"
+                                     + Convert.ToString(loClients.Rows[i]["CONTACT_PERSON"]).Trim() + "|"
+                                     + Convert.ToString(loClients.Rows[i]["STATECODE"]).Trim() + "|"
+                                     + Convert.ToString(loClients.Rows[i]["LAT_LONG"]).Trim() + "|"
+            + (tnUserdefinedfield4 != 0 ? Convert.ToString(loClients.Rows[i]["BRAND_ID"]).Trim().PadRight(10, ' ').Substring(0, 10).Trim() : "") + "|"
+                                     + (tnUserdefinedfield2 != 0 ? Convert.ToString(loClients.Rows[i]["udf" + tnUserdefinedfield2.ToString()]).Trim().PadRight(10, ' ').Substring(0, 10).Trim() : "") + "|"
+                                     + (tnProductwisefile == 1 || tnExcludeNriclients == 1 || tnOnlyNriclients == 1 ? (Convert.ToString(loClients.Rows[i]["CODE2"]).Trim().PadRight(2, ' ').Substring(0, 2) != "OM" ? Convert.ToString(loClients.Rows[i]["CODE2"]).Trim() + Convert.ToString(loClients.Rows[i]["cpr_code"]).Trim() : Convert.ToString(loClients.Rows[i]["cpr_code"]).Trim()) : "") + "|"
+                                     + Convert.ToString(loClients.Rows[i]["DISCTYPE"]).Trim() + "|"
+                                     + Convert.ToString(loClients.Rows[i]["DISCPATTERN"]).Trim() + "|"
+                                     + (tnProductwisefile == 1 || tnExcludeNriclients == 1 || tnOnlyNriclients == 1 ? Convert.ToString(loClients.Rows[i]["CODE2"]).Trim() + Convert.ToString(loClients.Rows[i]["cpr_code"]).Trim() : "") + "|"
+                                     + (tnProductwisefile == 1 || tnExcludeNriclients == 1 || tnIgnoresuffix == 1 ? Convert.ToString(loClients.Rows[i]["SUFFIX"]) : "")
                                      + (tnExcludeNriclients == 1 || tnProductwisefile == 1 || tnIgnoresuffix == 1 ? "|" : "")
                                      );
                     lntotalrecord++;
                 }
                 if (objWriter != null) objWriter.Close();
-                String myfLNreturn = loLdcommon.setUserImportFilesstat(System.DateTime.Now, "Brilarix Export", lcfilename.Trim() + "-" + tcVersionnumber.Trim(), "", "", 0, (long)(tbl0.Rows.Count), (long)lntotalrecord, new FileInfo(lcfilename).Length, File.GetLastWriteTime(lcfilename), 0, 0.00);
+                loLdcommon.setUserImportFilesstat(System.DateTime.Now, "Brilarix Export", lcfilename.Trim() + "-" + tcVersionnumber.Trim(), "", "", 0, loClients.Rows.Count, lntotalrecord, new FileInfo(lcfilename).Length, File.GetLastWriteTime(lcfilename), 0, 0.00);
                 tcProductfile = lcfilename;
-                loLdcommon.gcErrormessage = "No of Exported Records : " + tbl0.Rows.Count.ToString();
+                loLdcommon.gcErrormessage = "No of Exported Records : " + loClients.Rows.Count.ToString();
                 if (loLdcommon.gcConn.State == ConnectionState.Open)
                     loLdcommon.gcConn.Close();
                 objWriter?.Dispose();
                 objWriter = null;
                 lcSQLCommand = null;
-                return tbl0;
+                return loClients;
             }
             catch (Exception ex)
             {
