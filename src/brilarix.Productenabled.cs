@@ -49,19 +49,10 @@ namespace brilarix
                 {
                     try
                     {
-                        DirectoryInfo di = Directory.CreateDirectory(lcFilepath);
+                        Directory.CreateDirectory(lcFilepath);
                     }
                     catch (Exception loEx)
                     {
-                        string linenumber = string.Empty;
-                        if (System.Text.RegularExpressions.Regex.IsMatch(loEx.StackTrace.ToString(), @":line (\d+)$"))
-                        {
-                            if (System.Text.RegularExpressions.Regex.Match(loEx.StackTrace.ToString(), @":line (\d+)$").Index > 0)
-                            {
-                                linenumber = Convert.ToString(loEx.StackTrace.Substring(loEx.StackTrace.IndexOf("line", 0) + 6));
-                            }
-                        }
-
                         loLdcommon.gcErrormessage = "Export path " + lcFilepath + " does not exist and could not be created.";
                         loLdcommon.WriteToErrorLog("", loEx.StackTrace, loLdcommon.gcErrormessage, "", "", strStrsql);
 
@@ -85,8 +76,8 @@ namespace brilarix
                 // the product and pack rows, with what the filters read
                 string lcPacksource = " a.product as code, a.producttype, a.firm as keeper, b.firm as holder, a.lmodified, a.inactive from prodmaster a, prodfirm b where b.product = a.product";
 
-                string lcLogStr = string.Empty;
-                lcLogStr = Path.Combine(lcFilepath, "Product_userimportfile_" + loLdcommon.gcUserid.Trim() + "_" + DateTime.Now.ToString("dd-MM-yyyy hh-mm-ss tt") + ".txt");
+                string lcExportfile = string.Empty;
+                lcExportfile = Path.Combine(lcFilepath, "Product_userimportfile_" + loLdcommon.gcUserid.Trim() + "_" + DateTime.Now.ToString("dd-MM-yyyy hh-mm-ss tt") + ".txt");
 
                 DataTable loData = new DataTable();
 
@@ -520,19 +511,19 @@ namespace brilarix
 
                 loLdcommon.moDataadapter = new OracleDataAdapter(loCommand);
 
-                int RecordCount = loLdcommon.moDataadapter.Fill(loData); 
+                loLdcommon.moDataadapter.Fill(loData);
 
-                loStreamwriter = new StreamWriter(lcLogStr);
+                loStreamwriter = new StreamWriter(lcExportfile);
                 loStreamwriter.WriteLine("userimport_" + DateTime.Now.ToString("dd-MM-yyyy HH-mm-ss"));
 
                 // Retrieve the number of records being written to file and its size for logging
                 long lnRecords = loData.Rows.Count;
-                long llFileSize1 = 0;
+                long lnWritten = 0;
 
-                for (int loRow = 0; loRow <= (loData.Rows.Count - 1); loRow++)
+                for (int i = 0; i <= (loData.Rows.Count - 1); i++)
                 {
-                    loStreamwriter.WriteLine(Convert.ToString(loData.Rows[loRow]["product"]).Trim() + "," + Convert.ToString(loData.Rows[loRow]["producttype"]).Trim() + "," + Convert.ToString(loData.Rows[loRow]["firm"]));
-                    llFileSize1 += 1;
+                    loStreamwriter.WriteLine(Convert.ToString(loData.Rows[i]["product"]).Trim() + "," + Convert.ToString(loData.Rows[i]["producttype"]).Trim() + "," + Convert.ToString(loData.Rows[i]["firm"]));
+                    lnWritten += 1;
 
                 }   
                 if (loStreamwriter != null)
@@ -541,17 +532,17 @@ namespace brilarix
                 }
 
                 // Log records
-                string lcImportFilesID = loLdcommon.setUserImportFilesstat(DateTime.Now,
+                loLdcommon.setUserImportFilesstat(DateTime.Now,
                                                                            "Productenabled",
-                                                                           lcLogStr.Trim() + "," + tcVersionnumber.Trim(),
+                                                                           lcExportfile.Trim() + "," + tcVersionnumber.Trim(),
                                                                            "", "", 0,
                                                                            lnRecords,
-                                                                           llFileSize1,
-                                                                           new FileInfo(lcLogStr).Length,
-                                                                           File.GetLastWriteTime(lcLogStr),
+                                                                           lnWritten,
+                                                                           new FileInfo(lcExportfile).Length,
+                                                                           File.GetLastWriteTime(lcExportfile),
                                                                            0, 0d);
 
-                tcProductfile = lcLogStr;
+                tcProductfile = lcExportfile;
 
                 loLdcommon.gcErrormessage = "Countries- " + loData.Rows.Count.ToString();
 
@@ -573,9 +564,9 @@ namespace brilarix
             catch (Exception loEx)
             {
                 int linenumber = 0;
-                if (System.Text.RegularExpressions.Regex.IsMatch(loEx.StackTrace.ToString(), @":line (\d+)$"))
+                if (System.Text.RegularExpressions.Regex.IsMatch(loEx.StackTrace, @":line (\d+)$"))
                 {
-                    if (System.Text.RegularExpressions.Regex.Match(loEx.StackTrace.ToString(), @":line (\d+)$").Index > 0)
+                    if (System.Text.RegularExpressions.Regex.Match(loEx.StackTrace, @":line (\d+)$").Index > 0)
                     {
                         linenumber = Convert.ToInt32(System.Text.RegularExpressions.Regex.Match(loEx.StackTrace, @":line ([0-9]+)").Groups[1].Value);
                     }
