@@ -57,14 +57,6 @@ namespace brilarix
      }
      catch (Exception ex)
      {
-      if (Regex.IsMatch(ex.StackTrace, Language.fetchErrDescp(326)))
-      {
-       if (Regex.Match(ex.StackTrace, Language.fetchErrDescp(326)).Index > 0)
-       {
-        string Stackline;
-        Stackline = Convert.ToString(ex.StackTrace.Substring(ex.StackTrace.IndexOf(Language.fetchErrDescp(337), 0) + 6));
-       }
-      }
       loLdcommon.gcErrormessage = Language.fetchErrDescp(350) + lcFilepath + Language.fetchErrDescp(377);
       loLdcommon.WriteToErrorLog(Language.fetchErrDescp(438939), ex.StackTrace, loLdcommon.gcErrormessage, "", Language.fetchErrDescp(483), lcQuery);
       if (loLdcommon.gcConn.State == ConnectionState.Open)
@@ -87,10 +79,9 @@ namespace brilarix
      {
       if (loLdcommon.gnSubho == 1)
       {
-       int lnCount = 1;
+       int lnCount;
        gcSubbranchhostr = Language.fetchErrDescp(630);
-       lnCount = 0;
-       for (lnCount  = 0; lnCount <= loLdcommon.gaSubbranchho.Length - 1; lnCount++)
+       for (lnCount = 0; lnCount <= loLdcommon.gaSubbranchho.Length - 1; lnCount++)
        {
         gcSubbranchhostr = gcSubbranchhostr + Language.fetchErrDescp(643) + loLdcommon.gaSubbranchho[lnCount] + Language.fetchErrDescp(674);
         if ((lnCount + 1) <= (loLdcommon.gaSubbranchho.Length - 1))
@@ -108,9 +99,7 @@ namespace brilarix
        }
        if (loLdcommon.gnFamilyfilter == 1 || loLdcommon.gnSubFamilyfilter == 1 || loLdcommon.gnDealerfilter == 1 || loLdcommon.gnTeamleaderfilter == 1 || loLdcommon.gnIntroducerfilter == 1 || loLdcommon.gnRelationshipfilter == 1 || loLdcommon.gnCurDealerfilter == 1)
        {
-        lnCount = 0;
         gcSubbranchcodestr = gcSubbranchcodestr + Language.fetchErrDescp(630);
-        lnCount = 0;
         for (lnCount = 0; lnCount <= loLdcommon.gaSubbranchcode.Length - 1; lnCount++)
         {
          if (loLdcommon.gnFamilyfilter == 1)
@@ -191,10 +180,9 @@ namespace brilarix
       loDataTable_Scripwise = null;
      }
      lcQuery = null;
-     loDataSet_MtfRecord = null;
      return null;
     }
-    Boolean lcIgnoreScripwise = Convert.ToString(loDataTable_Setup.Rows[0][Language.fetchErrDescp(1530)]) == Language.fetchErrDescp(1555) ? true : false;
+    Boolean lcIgnoreScripwise = Convert.ToString(loDataTable_Setup.Rows[0][Language.fetchErrDescp(1530)]) == Language.fetchErrDescp(1555);
     string lcExchangecodeliteral = (tcExchangecode ?? string.Empty).Replace("'", "''");
 
     lcQuery = "";
@@ -959,8 +947,7 @@ namespace brilarix
       loDataTable_Scripwise.Dispose();
      }
      loDataTable_Scripwise = null;
-     loDataSet_MtfRecord = null;
-     return loDataSet_MtfRecord;
+     return null;
     }
     string lnburstkey = Convert.ToString(loDataTable_Scripwise.Rows[0][Language.fetchErrDescp(353953)]);
     lcFilepathpurchase = lcFilepath + Language.fetchErrDescp(374310);
@@ -979,7 +966,6 @@ namespace brilarix
     lnTotalwithoutsign = 0;
     lcStatus = string.Empty;
     lcExchangecode = string.Empty;
-    string lnburstKey = Convert.ToString(loDataTable_Scripwise.Rows[0][Language.fetchErrDescp(353953)]);
     if ((tcExchangeoperation.Trim() == Language.fetchErrDescp(465194)))
     {
      loLogPurchase.WriteLine(Language.fetchErrDescp(374360));
@@ -1046,9 +1032,9 @@ namespace brilarix
     {
      loLdcommon.gcConn.Close();
     }
-    DataSet finds = new DataSet();
-    finds.Tables.Add(loDataTable_Parameter);
-    finds.Tables.Add(loDataTable_Scripwise);
+    loDataSet_MtfRecord = new DataSet();
+    loDataSet_MtfRecord.Tables.Add(loDataTable_Parameter);
+    loDataSet_MtfRecord.Tables.Add(loDataTable_Scripwise);
     if (loLogPurchase != null)
     {
      loLogPurchase.Dispose();
@@ -1065,7 +1051,6 @@ namespace brilarix
      loDataTable_Setup.Rows.Clear();
      loDataTable_Setup.Dispose();
     }
-    loDataSet_MtfRecord = finds;
     return loDataSet_MtfRecord;
 
    }
@@ -1103,8 +1088,7 @@ namespace brilarix
      loLogSales.Dispose();
      loLogSales = null;
     }
-    loDataSet_MtfRecord = null;
-    return loDataSet_MtfRecord;
+    return null;
    }
    finally
    {
